@@ -1,0 +1,39 @@
+using PeltaVio.Api;
+using PeltaVio.Models;
+using PeltaVio.Utils;
+using PeltaVio.ViewModel;
+using System;
+using System.Collections.ObjectModel;
+using System.Windows;
+
+namespace PeltaVio.Common
+{
+    public class VipViewModel
+    {
+        public ObservableCollection<VipInfoModel> VipInfoModels { get; set; } = new ObservableCollection<VipInfoModel>();
+        public ObservableCollection<VipInfoModel> SVipInfoModels { get; set; } = new ObservableCollection<VipInfoModel>();
+        public VipViewModel()
+        {
+            initVipDatas();
+        }
+
+        private async void initVipDatas()
+        {
+            var resultDatas = await RequestApi.queryProductInfo(null);
+            var array = (Newtonsoft.Json.Linq.JArray)resultDatas["product"];
+            foreach (Newtonsoft.Json.Linq.JObject product in array)
+            {
+                int index = array.IndexOf(product);
+                if (product["productType"].ToString().Equals("2"))
+                {
+                    bool isChecked = false;
+                    if (index == 0)
+                    {
+                        isChecked = true;
+                    }
+                    VipInfoModels.Add(new VipInfoModel(index, product["title"].ToString(), product["productId"].ToString(), "原价" + product["price"].ToString(), product["promotionPrice"].ToString(), product["quantity"].ToString(), product["productType"].ToString(), isChecked));
+                }
+            }
+        }
+    }
+}

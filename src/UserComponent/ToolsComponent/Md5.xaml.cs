@@ -1,0 +1,133 @@
+using Microsoft.Win32;
+using PeltaVio.FFmpeg;
+using PeltaVio.Utils;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Shapes;
+using Path = System.IO.Path;
+using Window = System.Windows.Window;
+using System.Windows.Forms;
+
+namespace PeltaVio.UserComponent.ToolsComponent
+{
+    /// <summary>
+    /// Md5.xaml 的交互逻辑
+    /// </summary>
+    public partial class Md5 : System.Windows.Controls.UserControl
+    {
+
+
+        private string SelectAudioPath = "";
+        private string SelectAudioName = "";
+        /// <summary>
+        /// Looked up once, when the control is built, so a MainWindow must already be open;
+        /// otherwise this stays null.
+        /// </summary>
+        private MainWindow _mainWindow = System.Windows.Application.Current.Windows.Cast<Window>().FirstOrDefault(window => window is MainWindow) as MainWindow;
+        public Md5()
+        {
+            InitializeComponent();
+            ChangStatus("0");
+        }
+
+        private async void ClickSelect(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog
+            {
+                Title = "录音鸭-选择视频",
+                RestoreDirectory = true,
+                Multiselect = true,
+                Filter = "mp4文件|*.mp4",
+            };
+
+            if ((bool)openFileDialog.ShowDialog())
+            {
+                SelectAudioPath = openFileDialog.FileName;
+                SelectAudioName = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
+
+                this.audio_duration.Text = MediaInfo.GetVideoTime(SelectAudioPath);
+                this.audio_name.Text = Path.GetFileName(openFileDialog.FileName);
+                this.audio_size.Text = MediaInfo.GetMediaSize(SelectAudioPath);
+
+                ChangStatus("1");
+            }
+        }
+        private async void ClickExport(object sender, RoutedEventArgs e)
+        {
+
+            // Login is checked before membership, so a signed-out user only sees the login popup.
+            if (UserInfo.GetSettingString("userid") == null || "" == UserInfo.GetSettingString("userid"))
+            {
+                this._mainWindow.ShowLoginPopup(null, null);
+                return;
+            }
+
+            // Either flag set to "1" is enough to allow export.
+            if (UserInfo.GetSettingString("vipStatus") != "1" && UserInfo.GetSettingString("isinsvip") != "1")
+            {
+                this._mainWindow.ShowVipPopup(null, null);
+                return;
+            }
+
+            // An empty name means no file has been picked since the control was created.
+            if (SelectAudioName == "")
+            {
+                System.Windows.MessageBox.Show("请先选择音频...");
+                return;
+            }
+
+            FolderBrowserDialog dialog = new FolderBrowserDialog();
+            // 设置默认路径（可选）
+            dialog.RootFolder = Environment.SpecialFolder.Desktop;
+
+            // 打开对话框
+            DialogResult result = dialog.ShowDialog();
+            string selectedPath = "";
+            if (result == System.Windows.Forms.DialogResult.OK)
+            {
+                // 获取用户选择的路径
+                selectedPath = dialog.SelectedPath;
+            }
+            else
+            {
+                // Cancelling the folder picker ends here, before the loading view is shown.
+                this._mainWindow.CloseLoading();
+                return;
+            }
+            // The suffix makes the output name always differ from the source, so the source file
+            // is never the target, e.g. "clip_1500.25修改MD5.mp4".
+            string newFolderPath = Path.Combine(selectedPath, SelectAudioName + "_" + (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds.ToString() + "修改MD5.mp4");
+            this._mainWindow.ShowLoading();
+            // 开始修改
+            await Task.Run(async () =>
+            {
+                // The re-encode runs on a worker thread so the UI stays responsive.
+                FFmpegUtil.Md5(SelectAudioPath, newFolderPath);
+            });
+
+        }
+
+
+        /// <summary>
+        /// "0" shows only the pick button; any other value shows the file details and export.
+        /// </summary>
+        private void ChangStatus(string status)
+        {
+            if (status.Equals("0"))
+            {
+                this.selecte.Visibility = Visibility.Visible;
+                this.action.Visibility = Visibility.Collapsed;
+
+            }
+            else
+            {
+                this.selecte.Visibility = Visibility.Collapsed;
+                this.action.Visibility = Visibility.Visible;
+            }
+        }
+    }
+}

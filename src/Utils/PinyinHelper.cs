@@ -1,0 +1,45 @@
+using Microsoft.International.Converters.PinYinConverter;
+using System;
+using System.Collections;
+using System.Windows;
+
+namespace PeltaVio.Utils
+{
+    class PinyinHelper
+    {
+        public static ArrayList GetPinYinArray(string text)
+        {
+            ChineseChar cc = null;
+            try
+            {
+                cc = new ChineseChar(text[0]);
+            }
+            catch
+            {
+                MessageBox.Show("请选择汉字");
+                return null;
+            }
+            
+            ArrayList list = new ArrayList();
+            var vv = cc.Pinyins;
+
+            if (vv[1] == null)
+            {
+                MessageBox.Show("当前文字不是多音字", "");
+            }
+            else
+            {
+                foreach (string _pinyin in vv)
+                {
+
+                    if (_pinyin != null)
+                    {
+                        string pinyin = _pinyin.ToLower();
+                        list.Add(new KeyValue<string>(pinyin));
+                    }
+                }
+            }
+            return list;
+        }
+    }
+}
