@@ -1,4 +1,3 @@
-using ChnCharInfo;
 using Newtonsoft.Json.Linq;
 using PeltaVio.Api;
 using PeltaVio.Common;

@@ -1,7 +1,5 @@
 using NAudio.Wave;
-using PeltaVio.LYYView;
 using PeltaVio.Utils;
-using PeltaVio.ViewModel;
 using System;
 using Image = System.Windows.Controls.Image;
 

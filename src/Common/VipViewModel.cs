@@ -1,7 +1,6 @@
 using PeltaVio.Api;
 using PeltaVio.Models;
 using PeltaVio.Utils;
-using PeltaVio.ViewModel;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

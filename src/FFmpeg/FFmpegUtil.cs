@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Diagnostics;
 using PeltaVio.Utils;
 using System.Windows;
-using PeltaVio.LYYView;
 using System.IO;
 
 namespace PeltaVio.FFmpeg

@@ -1,9 +1,6 @@
-using DialogHostSample;
 using PeltaVio.Api;
 using PeltaVio.Common;
 using System.Windows;
-using WPFDevelopers.Controls;
-using WPFDevelopers.Utils;
 
 namespace PeltaVio.Utils
 {

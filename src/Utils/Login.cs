@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using PeltaVio.Api;
-using DialogHostSample;
 using System.Reflection;
 
 namespace PeltaVio.Utils

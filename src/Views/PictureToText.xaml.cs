@@ -1,4 +1,3 @@
-using ChnCharInfo;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;

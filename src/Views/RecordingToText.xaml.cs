@@ -1,5 +1,3 @@
-using ChnCharInfo;
-using Microsoft.Expression.Drawing.Core;
 using Microsoft.Win32;
 using PeltaVio.Common;
 using PeltaVio.Models;

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using PeltaVio.Common;
 using PeltaVio.Models;
-using PeltaVio.Models.Dtos;
 using TencentCloud.Asr.V20190614;
 using TencentCloud.Asr.V20190614.Models;
 using Newtonsoft.Json;

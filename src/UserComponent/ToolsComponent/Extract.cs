@@ -3,7 +3,6 @@ using NAudio.CoreAudioApi.Interfaces;
 using NAudio.Wave;
 using PeltaVio.FFmpeg;
 using PeltaVio.Models;
-using PeltaVio.UserComponent.EditComponent;
 using PeltaVio.Utils;
 using System;
 using System.IO;

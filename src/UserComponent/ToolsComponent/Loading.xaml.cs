@@ -5,7 +5,6 @@ using PeltaVio.Models;
 using System.Windows.Shell;
 using static System.Net.Mime.MediaTypeNames;
 using static System.Net.WebRequestMethods;
-using PeltaVio.BaiduApi;
 using PeltaVio.FFmpeg;
 using Path = System.IO.Path;
 using PeltaVio.Utils;

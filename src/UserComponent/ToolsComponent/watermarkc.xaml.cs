@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using PeltaVio.Api;
 using PeltaVio.FFmpeg;
 using PeltaVio.Models;
-using PeltaVio.SherpaOnnx;
 using PeltaVio.Utils;
 using System;
 using System.Collections.Concurrent;
