@@ -1,6 +1,7 @@
 using NAudio.Wave;
 using PeltaVio.Utils;
 using System;
+using System.Configuration;
 using Image = System.Windows.Controls.Image;
 
 namespace PeltaVio.Common
@@ -35,9 +36,9 @@ namespace PeltaVio.Common
         public MediaFoundationReader _reader;//读取器
 
         public static string BaseUrl_data_ = "http://wibiz.voicebiz.example";
-        public static string BaseUrl_data = "https://wxapp.studio-tech.example";
-        public static string BaseUrl_mainData = "http://windows.voicebiz.example";
+        public static string BaseUrl_data = ConfigurationManager.AppSettings["BaseUrl_data"] ?? "https://wxapp.studio-tech.example";
+        public static string BaseUrl_mainData = ConfigurationManager.AppSettings["BaseUrl_mainData"] ?? "http://windows.voicebiz.example";
         public static string Share_mainData = "https://sslwxbd.dubshare.example/share/share";
-        public static string BaseUrl_advertisement = "https://sslwxbd.dubshare.example/bizad/ad/winpyeEvent";
+        public static string BaseUrl_advertisement = ConfigurationManager.AppSettings["BaseUrl_advertisement"] ?? "https://sslwxbd.dubshare.example/bizad/ad/winpyeEvent";
     }
 }
