@@ -569,6 +569,7 @@ namespace PeltaVio
         public void LoginOut(object sender, RoutedEventArgs e)
         {
             UserInfo.UpdateSettingString("userid", "");
+            UserInfo.UpdateSettingString("userId", "");
             UserInfo.UpdateSettingString("vipendtime", "");
             UserInfo.UpdateSettingString("vipStatus", "");
             UserInfo.UpdateSettingString("svipendtime", "");

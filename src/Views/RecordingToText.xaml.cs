@@ -457,7 +457,7 @@ namespace PeltaVio.Views
                     string completeFilePath = Path.Combine(filePath, fileName);
                     // Creating the instance throws where the COM class is not registered. That
                     // lands in the catch below, which writes only to the console.
-                    Microsoft.Office.Interop.Word.Application wordApp = (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+                    Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
                     Microsoft.Office.Interop.Word.Documents documents = wordApp.Documents;
                     Microsoft.Office.Interop.Word.Document document = documents.Add();
 
@@ -622,8 +622,8 @@ namespace PeltaVio.Views
             {
                 RecordingLists[id].convertStatus = "1";
                 RecordingLists[id].convertStatusToolTip = "转换完成";
-                // This also sets action to "1", which makes the item template hide the grey close,
-                // preview and download icons and show the red delete and folder icons.
+                // This also sets action to "1", which makes the item template hide the grey close
+                // and folder icons and show the red delete, preview and download icons.
                 RecordingLists[id].action = "1";
             }
         }
