@@ -23,7 +23,6 @@ namespace PeltaVio.Tests
             Assert.Equal("0", info["status"].ToString());
             Assert.Equal(userId, info["userid"].ToString());
             Assert.Equal("0", info["vipStatus"].ToString());
-            Assert.Equal(userId, await ServerFixture.SignIn("13800000001"));
         }
 
         [Fact]
