@@ -407,6 +407,13 @@ namespace PeltaVio.FFmpeg
         public static void Shorten(string inputFilePath_, string outputFilePath_, int pause_,string type = "0")
         {
             DeletePath();
+            if (type == "1")
+            {
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    StopPlay();
+                });
+            }
             var inputFilePath = inputFilePath_;
             var outputFilePath = outputFilePath_;
             // ffmpeg的参数:silenceremove(静音去除)

@@ -455,8 +455,6 @@ namespace PeltaVio.Views
                     }
                     // 使用 Path.Combine 组合文件夹路径和文件名
                     string completeFilePath = Path.Combine(filePath, fileName);
-                    // Creating the instance throws where the COM class is not registered. That
-                    // lands in the catch below, which writes only to the console.
                     Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
                     Microsoft.Office.Interop.Word.Documents documents = wordApp.Documents;
                     Microsoft.Office.Interop.Word.Document document = documents.Add();
@@ -490,7 +488,7 @@ namespace PeltaVio.Views
                     PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(completeFilePath, FileMode.Create));
                     //打开PDF文件
                     document.Open();
-                    document.Add(new Paragraph(text));
+                    document.Add(new Paragraph(text, new Font(BaseFont.CreateFont("STSong-Light", "UniGB-UCS2-H", BaseFont.NOT_EMBEDDED), 12)));
                     // 关闭PDF文件
                     document.Close();
                     writer.Close();

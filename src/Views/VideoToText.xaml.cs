@@ -495,7 +495,7 @@ namespace PeltaVio.Views
                     pdfDocument.Open();
 
                     // 添加文本到PDF文档
-                    pdfDocument.Add(new Paragraph(text));
+                    pdfDocument.Add(new Paragraph(text, new Font(BaseFont.CreateFont("STSong-Light", "UniGB-UCS2-H", BaseFont.NOT_EMBEDDED), 12)));
 
                     // 关闭PDF文档
                     pdfDocument.Close();

@@ -32,11 +32,11 @@ namespace PeltaVio.UserComponent.ToolsComponent
         private String SelectAudioName = "";
         /// <summary>
         /// Defaults follow the UI's initial state: 8000 is the first rate listed and 32 is the
-        /// bit-rate slider's XAML value. Channel stays "0" until a channel option is clicked.
+        /// bit-rate slider's XAML value. Channel "1" is 单声道, the channel option shown chosen.
         /// </summary>
         private String SampleRate = "8000";
         private String BitRate = "32";
-        private String Channel = "0";
+        private String Channel = "1";
 
         public Extract()
         {
