@@ -70,7 +70,7 @@ namespace PeltaVio.UserComponent
             }
 
             //获取Tencent录音TaskId
-            string TaskId = getTaskId(url);
+            string TaskId = await Task.Run(() => getTaskId(url));
             if(!string.IsNullOrEmpty(TaskId))
             {
                 DescribeTaskStatus(TaskId, "1");
@@ -102,8 +102,8 @@ namespace PeltaVio.UserComponent
             //设置windows资源管理器窗口标题名
             openFileDialog.Title = "录音鸭-选择音视频文件";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
-            openFileDialog.Filter = "音视频文件|*.mp3;*.mp4;*.mav;*.acc;*.ops";
+            openFileDialog.Multiselect = false;
+            openFileDialog.Filter = "音视频文件|*.mp3;*.mp4;*.wav;*.aac;*.ops";
             bool selectorNot = (bool)openFileDialog.ShowDialog();
             if (!selectorNot)
             {
@@ -118,13 +118,27 @@ namespace PeltaVio.UserComponent
             DateTime dt = DateTime.Now;
 
             Uri uri = null;
-            await Task.Run(() =>
+            try
             {
-                uri = AliyunOssUtil.upload("web2/music/" + dt.Year + "/" + dt.Month + "/" + dt.Day + "/" + APP.UserId + "" + "" + ((DateTimeOffset)DateTime.UtcNow).Second + ".mp3", filePath, true);
-            });
+                await Task.Run(() =>
+                {
+                    uri = AliyunOssUtil.upload("web2/music/" + dt.Year + "/" + dt.Month + "/" + dt.Day + "/" + APP.UserId + "" + "" + ((DateTimeOffset)DateTime.UtcNow).ToUnixTimeMilliseconds() + ".mp3", filePath, true);
+                });
+            }
+            catch (Exception)
+            {
+                // upload has already shown the error and closed its dialog.
+                return;
+            }
 
             _mainWindow.ShowLoading();
-            string TaskId = getTaskId(uri.ToString());
+            string TaskId = await Task.Run(() => getTaskId(uri.ToString()));
+            if (string.IsNullOrEmpty(TaskId))
+            {
+                MessageBox.Show("解析失败");
+                _mainWindow.CloseLoading();
+                return;
+            }
             DescribeTaskStatus(TaskId, "2");
         }
 
@@ -144,7 +158,7 @@ namespace PeltaVio.UserComponent
             //设置windows资源管理器窗口标题名
             openFileDialog.Title = "录音鸭-选择文本文件";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "文本文件|*.txt;*.doc;*.docx;*.ass;*.srt";
             bool selectorNot = (bool)openFileDialog.ShowDialog();
 
@@ -157,7 +171,7 @@ namespace PeltaVio.UserComponent
                 //得到文件名+后缀名
                 string file = filePath.Substring(filePath.LastIndexOf("\\") + 1);
                 //得到文件后缀名
-                string fileName = file.Split('.')[1];
+                string fileName = file.Split('.').Last();
 
                 string fileContent = "";
 
@@ -179,6 +193,7 @@ namespace PeltaVio.UserComponent
                 catch (Exception)
                 {
                     _mainWindow.CloseLoading();
+                    MessageBox.Show("读取文件失败");
                     return;
                 }
                 
@@ -221,13 +236,21 @@ namespace PeltaVio.UserComponent
             req.SourceType = ((ulong)0);
             req.Url = url.ToString();
 
-            //返回的resp是一个CreateRecTaskResponse的实例，与请求对象对应
-            TencentCloud.Asr.V20190614.Models.CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
+            try
+            {
+                //返回的resp是一个CreateRecTaskResponse的实例，与请求对象对应
+                TencentCloud.Asr.V20190614.Models.CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
 
-            JObject resultObject = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(TencentCloud.Common.AbstractModel.ToJsonString(resp));
-            string taskID = resultObject["Data"]["TaskId"].ToString();
+                JObject resultObject = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(TencentCloud.Common.AbstractModel.ToJsonString(resp));
+                string taskID = resultObject["Data"]["TaskId"].ToString();
 
-            return taskID;
+                return taskID;
+            }
+            catch (Exception)
+            {
+                // The caller reports an empty task id as a failure.
+                return "";
+            }
 
             
         }
@@ -252,12 +275,14 @@ namespace PeltaVio.UserComponent
 
             DispatcherTimer timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(1000);
-            timer.Tick += (s, e) =>
+            timer.Tick += async (s, e) =>
             {
-                TencentCloud.Asr.V20190614.Models.DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
-                JObject resultObject = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(TencentCloud.Common.AbstractModel.ToJsonString(resp));
+                // The timer waits while a status request is out, and runs on while the task is queued or running.
+                timer.Stop();
                 try
                 {
+                    TencentCloud.Asr.V20190614.Models.DescribeTaskStatusResponse resp = await Task.Run(() => client.DescribeTaskStatusSync(req));
+                    JObject resultObject = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(TencentCloud.Common.AbstractModel.ToJsonString(resp));
                     if (resultObject["Data"]["Status"].ToString() == "2")
                     {
                         string result = resultObject["Data"]["Result"].ToString();
@@ -265,20 +290,23 @@ namespace PeltaVio.UserComponent
 
                         copywriting_result.Text = result;
                         _mainWindow.CloseLoading();
-                        timer.Stop();
                         Console.WriteLine("timer+111111111");
                     }
                     else if (resultObject["Data"]["Status"].ToString() == "3")
                     {
                         MessageBox.Show("解析失败", "");
                         _mainWindow.CloseLoading();
-                        timer.Stop();
+                    }
+                    else
+                    {
+                        timer.Start();
                     }
 
                 }
                 catch
                 {
-                    timer.Stop();
+                    MessageBox.Show("解析失败", "");
+                    _mainWindow.CloseLoading();
                 }
 
             };

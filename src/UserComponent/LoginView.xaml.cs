@@ -17,7 +17,6 @@ namespace PeltaVio.UserComponent
     public partial class LoginView : UserControl
     {
 
-        private string code = "";
         MainWindow _mainWindow = Application.Current.Windows.Cast<Window>().FirstOrDefault(window => window is MainWindow) as MainWindow;
         public LoginView()
         {
@@ -92,10 +91,16 @@ namespace PeltaVio.UserComponent
                 string phone = phoneNumber.Text.Trim();
                 System.Threading.Thread tread = new System.Threading.Thread(async () =>
                 {
-                    JObject param = new JObject();
-                    param.Add("telephone", phone);
-                    JObject resultDatas = await RequestApi.sendAuthCode(param);
-                    code = resultDatas["authcode"].ToString();
+                    try
+                    {
+                        JObject param = new JObject();
+                        param.Add("telephone", phone);
+                        await RequestApi.sendAuthCode(param);
+                    }
+                    catch (Exception)
+                    {
+                        Dispatcher.Invoke(() => System.Windows.MessageBox.Show("验证码发送失败，请稍后重试", ""));
+                    }
                 });
                 tread.Start();
                 int Verification_Code = 60;
@@ -123,7 +128,8 @@ namespace PeltaVio.UserComponent
                 System.Windows.MessageBox.Show("请输入正确的手机号");
                 return;
             }
-            if (!(captcha.Text.Trim().Length == 4 && captcha.Text.Trim() == code))
+            // The server checks the code; it is sent with the sign-in below.
+            if (!(captcha.Text.Trim().Length == 4))
             {
                 System.Windows.MessageBox.Show("请输入正确的验证码");
                 return;
@@ -139,6 +145,7 @@ namespace PeltaVio.UserComponent
             param.Add("telephone", phoneNumberStr);
             param.Add("authpassword", phoneNumberStr + "winlyy");
             param.Add("authunionid", phoneNumberStr);
+            param.Add("authcode", captcha.Text.Trim());
             JObject resultDatas = await RequestApi.thirdPartyLogin(param);
             if (resultDatas["status"].ToString() != "0")
             {

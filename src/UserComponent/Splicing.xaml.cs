@@ -263,11 +263,12 @@ namespace PeltaVio.UserComponent
         /// </summary>
         public bool CheckAudioDevice()
         {
-            var devive = new MMDeviceEnumerator();
-
-            MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
-            if (devices.Count > 0)
-                return true;
+            using (var devive = new MMDeviceEnumerator())
+            {
+                MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                if (devices.Count > 0)
+                    return true;
+            }
             System.Windows.MessageBox.Show(
                 "系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
             return false;

@@ -30,7 +30,7 @@ namespace PeltaVio.UserComponent
             WebClient wc = new WebClient();//创建WebClient实例
             string fileURL = "https://downloads.example/windows/app/lyy_update.new";
             string url = fileURL;
-            string filePath = Directory.GetCurrentDirectory(); //获取exe路径
+            string filePath = AppDomain.CurrentDomain.BaseDirectory; //获取exe路径
             string fileName = "lyy_update.new";
             string path = Path.Combine(filePath, "lyy_update.new");
             wc.DownloadProgressChanged += wc_DownloadProgressChanged;
@@ -48,6 +48,14 @@ namespace PeltaVio.UserComponent
         }
         private void wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                // Back to the update prompt, so the download can be tried again.
+                showMandatoryUpdatePopup.Visibility = Visibility.Visible;
+                showDownloadPropress.Visibility = Visibility.Hidden;
+                MessageBox.Show("下载失败，请检查网络后重试");
+                return;
+            }
             showMandatoryUpdatePopup.Visibility = Visibility.Hidden;
             showDownloadPropress.Visibility = Visibility.Hidden;
             showDownloadComplete.Visibility = Visibility.Visible;
@@ -56,14 +64,23 @@ namespace PeltaVio.UserComponent
         {
             try
             {
-                string filePath = Directory.GetCurrentDirectory(); //获取exe路径
+                string filePath = AppDomain.CurrentDomain.BaseDirectory; //获取exe路径
                 string newFileName = Path.Combine(filePath, "lyy_update.new");
                 string oldFileName = Path.Combine(filePath, "录音鸭.exe");
                 string DeleteFileName = Path.Combine(filePath, "录音鸭.old");
 
                 _mainWindow.Close();
                 File.Move(oldFileName, DeleteFileName);
-                File.Move(newFileName, oldFileName);
+                try
+                {
+                    File.Move(newFileName, oldFileName);
+                }
+                catch (Exception)
+                {
+                    // The old program goes back in place, so it still starts.
+                    File.Move(DeleteFileName, oldFileName);
+                    throw;
+                }
                 Process.Start(oldFileName);
             }
             catch (Exception err)

@@ -79,7 +79,7 @@ namespace PeltaVio.UserComponent
             // 设置文件过滤器
             openFileDialog.Title = "录音鸭-选择音乐";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "mp3文件|*.mp3";
 
             // 显示文件选择对话框
@@ -88,15 +88,11 @@ namespace PeltaVio.UserComponent
             // 检查用户是否选择了文件
             if (result == false) return;
 
-            // With Multiselect on, FileName holds the first selected file; any other selected
-            // files are ignored.
             string filename = openFileDialog.FileName;
             SelectAudioPath = filename;
-            // The name is the text before the first dot, so "a.b.mp3" becomes "a". This name is
-            // later used in the export file name.
-            string file = filename.Substring(filename.LastIndexOf("\\") + 1);
-            string[] strs = file.Split('.');
-            string name = strs[0];
+            // The name is the file name without its extension, so "a.b.mp3" becomes "a.b". This
+            // name is later used in the export file name.
+            string name = Path.GetFileNameWithoutExtension(filename);
             SelectAudioName = name;
             audioMusic.Text = name;
             audioContent.Visibility = Visibility.Visible;
@@ -130,6 +126,14 @@ namespace PeltaVio.UserComponent
 
             try
             {
+                // The previous file's player, reader and timer are released before the new ones.
+                if (_device != null)
+                {
+                    _device.PlaybackStopped -= Device_OnPlaybackStopped_;
+                    _device.Dispose();
+                }
+                _reader?.Dispose();
+                dt?.Stop();
                 _reader = new MediaFoundationReader(SelectAudioPath);
                 _device = new WaveOutEvent();
                 _device.Init(_reader);
@@ -250,13 +254,17 @@ namespace PeltaVio.UserComponent
         }
 
         /// <summary>
-        /// Fires at end of file or on a device error. The icon returns to play so the user can
-        /// start again.
+        /// Fires at end of file or on a device error. The icon returns to play and the reader goes
+        /// back to the start, so the user can start again.
         /// </summary>
         private async void Device_OnPlaybackStopped_(object sender, StoppedEventArgs e)
         {
             ChangePlayStatus("-1");
             _device?.Pause();
+            if (_reader != null)
+            {
+                _reader.Position = 0;
+            }
         }
 
         /// <summary>
@@ -343,6 +351,11 @@ namespace PeltaVio.UserComponent
                     System.Windows.MessageBox.Show("输入时间格式不正确！");
                     return;
                 }
+                if (Convert.ToInt32(endTime.Text) <= Convert.ToInt32(startTime.Text))
+                {
+                    System.Windows.MessageBox.Show("结束时间必须大于开始时间！");
+                    return;
+                }
 
                 _mainWindow.ShowLoading();
                 // FFmpeg runs off the UI thread so the window stays responsive while the loading
@@ -394,6 +407,11 @@ namespace PeltaVio.UserComponent
                     System.Windows.MessageBox.Show("输入时间格式不正确！");
                     return;
                 }
+                if (Convert.ToInt32(endTime.Text) <= Convert.ToInt32(startTime.Text))
+                {
+                    System.Windows.MessageBox.Show("结束时间必须大于开始时间！");
+                    return;
+                }
 
                 _mainWindow.ShowLoading();
                 await Task.Run(async () =>
@@ -410,11 +428,12 @@ namespace PeltaVio.UserComponent
         /// </summary>
         public bool CheckAudioDevice()
         {
-            var devive = new MMDeviceEnumerator();
-
-            MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
-            if (devices.Count > 0)
-                return true;
+            using (var devive = new MMDeviceEnumerator())
+            {
+                MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                if (devices.Count > 0)
+                    return true;
+            }
             System.Windows.MessageBox.Show(
                 "系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
             return false;

@@ -26,7 +26,7 @@ namespace PeltaVio.Utils
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "云声助手"+title;
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = Type + "文件|*."+Type;
             if (openFileDialog.ShowDialog() == true)
             {

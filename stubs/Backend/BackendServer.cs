@@ -48,6 +48,7 @@ namespace PeltaVio.Backend
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, User> users = new Dictionary<string, User>();
         private readonly Dictionary<string, Order> orders = new Dictionary<string, Order>();
+        private readonly Dictionary<string, string> authCodes = new Dictionary<string, string>();
         private readonly Random random = new Random();
         private readonly object sync = new object();
         private readonly string prefix;
@@ -88,6 +89,15 @@ namespace PeltaVio.Backend
         {
             Stop();
             listener.Close();
+        }
+
+        /// <summary>The SMS code last sent to a phone, as the user would read it on the phone.</summary>
+        public string SentCode(string telephone)
+        {
+            lock (sync)
+            {
+                return authCodes.TryGetValue(telephone, out string authCode) ? authCode : null;
+            }
         }
 
         /// <summary>Pays an order, as the payment provider's notice would: the user is a VIP for the plan's months.</summary>
@@ -185,8 +195,9 @@ namespace PeltaVio.Backend
             {
                 case "1057": // SendAuthCode
                     string authCode = random.Next(0, 10000).ToString("D4");
+                    authCodes[param["telephone"]?.ToString() ?? ""] = authCode;
                     Console.WriteLine("SMS to " + param["telephone"] + ": 您的验证码是 " + authCode);
-                    return new JObject { { "status", "0" }, { "authcode", authCode } };
+                    return new JObject { { "status", "0" } };
                 case "1009": // ThirdPartyLogin
                     return Login(param);
                 case "1042": // GetPaymentInfo
@@ -247,6 +258,15 @@ namespace PeltaVio.Backend
             if (string.IsNullOrEmpty(unionId))
             {
                 return Failure("缺少authunionid");
+            }
+            // An SMS sign-in holds only with the code last sent to that phone, and uses it up.
+            if (param["authtype"]?.ToString() == "SMS")
+            {
+                if (!authCodes.TryGetValue(unionId, out string sent) || sent != param["authcode"]?.ToString())
+                {
+                    return Failure("验证码错误");
+                }
+                authCodes.Remove(unionId);
             }
             string account = param["authtype"] + "|" + unionId;
             if (!users.TryGetValue(account, out User user))

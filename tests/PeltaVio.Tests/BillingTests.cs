@@ -11,13 +11,6 @@ namespace PeltaVio.Tests
     [Collection("server")]
     public class BillingTests
     {
-        private readonly ServerFixture fixture;
-
-        public BillingTests(ServerFixture fixture)
-        {
-            this.fixture = fixture;
-        }
-
         /// <summary>A new VipViewModel, as VipView makes it, once its plan list has arrived.</summary>
         private static async Task<VipViewModel> LoadedPlans()
         {
@@ -88,7 +81,7 @@ namespace PeltaVio.Tests
             string userId = await ServerFixture.SignIn("13800000004");
             JObject order = await RequestApi.getWXPayBarcode(OrderOf(await FirstPlan()));
             string tradeNo = TradeNo(order["code_url"].ToString());
-            fixture.Server.MarkPaid(tradeNo);
+            ServerFixture.Server.MarkPaid(tradeNo);
 
             JObject bills = await RequestApi.getBills(null);
             JObject bill = (JObject)bills["history"].Single();

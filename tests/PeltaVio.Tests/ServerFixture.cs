@@ -17,7 +17,7 @@ namespace PeltaVio.Tests
     /// <summary>The server stand-in on a free 127.0.0.1 port, with the program pointed at it.</summary>
     public class ServerFixture : IDisposable
     {
-        public BackendServer Server { get; }
+        public static BackendServer Server { get; private set; }
 
         public ServerFixture()
         {
@@ -33,8 +33,18 @@ namespace PeltaVio.Tests
             APP.BaseUrl_advertisement = address + "/bizad/ad/winpyeEvent";
         }
 
-        /// <summary>Signs in by phone as LoginView does and stores the user as the program does.</summary>
+        /// <summary>Signs in by phone as LoginView does, with the code sent to the phone, and stores the user as the program does.</summary>
         public static async Task<string> SignIn(string phone)
+        {
+            await RequestApi.sendAuthCode(new JObject { { "telephone", phone } });
+            JObject result = await RequestApi.thirdPartyLogin(PhoneLogin(phone, Server.SentCode(phone)));
+            UserInfo.UpdateSettingString("userId", result["userid"].ToString());
+            UserInfo.UpdateSettingString("userid", result["userid"].ToString());
+            return result["userid"].ToString();
+        }
+
+        /// <summary>The sign-in parameters LoginView.clickMobileLogin sends.</summary>
+        public static JObject PhoneLogin(string phone, string code)
         {
             JObject param = new JObject();
             param.Add("name", phone);
@@ -44,10 +54,8 @@ namespace PeltaVio.Tests
             param.Add("telephone", phone);
             param.Add("authpassword", phone + "winlyy");
             param.Add("authunionid", phone);
-            JObject result = await RequestApi.thirdPartyLogin(param);
-            UserInfo.UpdateSettingString("userId", result["userid"].ToString());
-            UserInfo.UpdateSettingString("userid", result["userid"].ToString());
-            return result["userid"].ToString();
+            param.Add("authcode", code);
+            return param;
         }
 
         public void Dispose()

@@ -14,8 +14,14 @@ namespace PeltaVio.Tests
         [Fact]
         public async Task PhoneSignInGivesAnUnpaidUser()
         {
-            JObject code = await RequestApi.sendAuthCode(new JObject { { "telephone", "13800000001" } });
-            Assert.Matches("^[0-9]{4}$", code["authcode"].ToString());
+            JObject sent = await RequestApi.sendAuthCode(new JObject { { "telephone", "13800000001" } });
+            string code = ServerFixture.Server.SentCode("13800000001");
+            Assert.Null(sent["authcode"]);
+            Assert.Matches("^[0-9]{4}$", code);
+            JObject wrongCode = ServerFixture.PhoneLogin("13800000001", code == "0000" ? "0001" : "0000");
+            Assert.NotEqual("0", (await RequestApi.thirdPartyLogin(wrongCode))["status"].ToString());
+            Assert.Equal("0", (await RequestApi.thirdPartyLogin(ServerFixture.PhoneLogin("13800000001", code)))["status"].ToString());
+            Assert.NotEqual("0", (await RequestApi.thirdPartyLogin(ServerFixture.PhoneLogin("13800000001", code)))["status"].ToString());
 
             string userId = await ServerFixture.SignIn("13800000001");
 

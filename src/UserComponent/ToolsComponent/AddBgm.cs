@@ -157,9 +157,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "录音鸭-选择音乐";
             openFileDialog.RestoreDirectory = true;
-            // Multiselect is on, but FileName returns only the first chosen file, so only that one
-            // is used.
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "mp3文件|*.mp3";
             var result = openFileDialog.ShowDialog();
             if (!result.Value)
@@ -208,7 +206,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "录音鸭-选择音乐";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "mp3文件|*.mp3";
             var result = openFileDialog.ShowDialog();
             if (!result.Value)
@@ -285,17 +283,19 @@ namespace PeltaVio.UserComponent.ToolsComponent
         public bool CheckAudioDevice()
         {
             //获取播放设备
-            var enumerator = new MMDeviceEnumerator();
-            // Only active playback endpoints count; disabled or unplugged devices are ignored.
-            var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
-            if (devices.Count > 0)
+            using (var enumerator = new MMDeviceEnumerator())
             {
-                return true;
-            }
-            else
-            {
-                MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
-                return false;
+                // Only active playback endpoints count; disabled or unplugged devices are ignored.
+                var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                if (devices.Count > 0)
+                {
+                    return true;
+                }
+                else
+                {
+                    MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
+                    return false;
+                }
             }
         }
         private void ChangeAudioOneStatus(String status)

@@ -158,7 +158,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
                 _mainWindow.ShowLoading();
                 await Task.Run(async () =>
                 {
-                    FFmpegUtil.Extract(SelectAudioPath, newFolderPath, Rate, Bit, Chann, "2");
+                    await FFmpegUtil.Extract(SelectAudioPath, newFolderPath, Rate, Bit, Chann, "2");
                 });
             }
         }
@@ -168,7 +168,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "录音鸭-选择音乐";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "mp3文件|*.mp3";
             var result = openFileDialog.ShowDialog();
             if (!result.Value)
@@ -178,9 +178,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             var path = openFileDialog.FileName;
             SelectAudioPath = path;
             //截取文件名
-            String file_name = path.Substring(path.LastIndexOf("\\") + 1);
-            var aa = file_name.Split('.')[0];
-            SelectAudioName = aa;
+            SelectAudioName = Path.GetFileNameWithoutExtension(path);
             audio_duration.Text = MediaInfo.GetVideoTime(SelectAudioPath);
             audio_name.Text = SelectAudioName;
             audio_size.Text = MediaInfo.GetMediaSize(SelectAudioPath);
@@ -232,16 +230,18 @@ namespace PeltaVio.UserComponent.ToolsComponent
         public bool CheckAudioDevice()
         {
             //获取播放设备
-            var enumerator = new MMDeviceEnumerator();
-            var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
-            if (devices.Count > 0)
+            using (var enumerator = new MMDeviceEnumerator())
             {
-                return true;
-            }
-            else
-            {
-                MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
-                return false;
+                var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                if (devices.Count > 0)
+                {
+                    return true;
+                }
+                else
+                {
+                    MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
+                    return false;
+                }
             }
         }
 

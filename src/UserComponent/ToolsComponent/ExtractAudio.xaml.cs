@@ -38,15 +38,13 @@ namespace PeltaVio.UserComponent.ToolsComponent
             {
                 Title = "录音鸭-选择视频",
                 RestoreDirectory = true,
-                Multiselect = true,
+                Multiselect = false,
                 Filter = "mp4文件|*.mp4",
             };
 
             // On cancel, the earlier selection and the current view stay as they were.
             if ((bool)openFileDialog.ShowDialog())
             {
-                // With Multiselect on, FileName is the first picked file, and only that file is
-                // used.
                 SelectAudioPath = openFileDialog.FileName;
                 SelectAudioName = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
 

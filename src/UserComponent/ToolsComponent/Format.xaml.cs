@@ -66,7 +66,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             {
                 Title = "录音鸭-选择音乐",
                 RestoreDirectory = true,
-                Multiselect = true,
+                Multiselect = false,
                 Filter = "mp3文件|*.mp3",
             };
 

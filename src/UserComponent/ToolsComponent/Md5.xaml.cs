@@ -40,7 +40,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             {
                 Title = "录音鸭-选择视频",
                 RestoreDirectory = true,
-                Multiselect = true,
+                Multiselect = false,
                 Filter = "mp4文件|*.mp4",
             };
 

@@ -180,7 +180,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             {
                 Title = "录音鸭-选择音乐",
                 RestoreDirectory = true,
-                Multiselect = true,
+                Multiselect = false,
                 Filter = "mp3文件|*.mp3",
             };
             if ((bool)openFileDialog.ShowDialog())
@@ -203,14 +203,16 @@ namespace PeltaVio.UserComponent.ToolsComponent
         public Boolean CheckAudioDevice()
         {
             // Only active render endpoints count; disabled or unplugged outputs do not.
-            var enumerator = new MMDeviceEnumerator();
-            MMDeviceCollection collection = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
-            if(collection.Count > 0) {
-                return true;
-            } else
+            using (var enumerator = new MMDeviceEnumerator())
             {
-                System.Windows.MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
-                return false;
+                MMDeviceCollection collection = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                if(collection.Count > 0) {
+                    return true;
+                } else
+                {
+                    System.Windows.MessageBox.Show("系统暂无可用音频设备导致本次播放失败，建议检查耳机等设备是否接入、检查声卡驱动、重启客户端或重启电脑");
+                    return false;
+                }
             }
         }
         /// <summary>

@@ -43,7 +43,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "录音鸭-选择音乐";
             openFileDialog.RestoreDirectory = true;
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Filter = "mp3文件|*.mp3";
             //选择文件弹框
             if (openFileDialog.ShowDialog().Value == true)
