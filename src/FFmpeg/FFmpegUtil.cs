@@ -36,7 +36,7 @@ namespace PeltaVio.FFmpeg
             var output_File = outputFile;
             var start_Time = start_time;
             var end_Time = end_time;
-            string arg = $"-i \"{input_File}\" -ss {start_Time} -to {end_Time} \"{output_File}\" ";
+            string arg = $"-y -i \"{input_File}\" -ss {start_Time} -to {end_Time} \"{output_File}\" ";
             Process process = new Process();
             process.StartInfo.FileName = ffmpegPath;
             process.StartInfo.Arguments = arg;
@@ -95,7 +95,7 @@ namespace PeltaVio.FFmpeg
             var output = outputFile;
             var pauseDuration = second;
 
-            string ffmpegArgs = $"-i \"{input1}\" -f lavfi -i \"aevalsrc=0:d={pauseDuration}\" -i \"{input2}\" -filter_complex \"[0:a][1:a][2:a]concat=n=3:v=0:a=1[aout]\" -map \"[aout]\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{input1}\" -f lavfi -i \"aevalsrc=0:d={pauseDuration}\" -i \"{input2}\" -filter_complex \"[0:a][1:a][2:a]concat=n=3:v=0:a=1[aout]\" -map \"[aout]\" \"{output}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
@@ -155,7 +155,7 @@ namespace PeltaVio.FFmpeg
             var sampleRate = sampleRate_;//采样率(8000,16000,24000,32000, 48000, 44100等)
             var bitRate = bitRate_;//比特率（Kbps）
             var channels = channels_;//声道（1：单声道，2：立体声）
-            string ffmpegArgs = $"-i \"{inputFilePath}\" -ar {sampleRate} -b:a {bitRate}k -ac {channels} \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -ar {sampleRate} -b:a {bitRate}k -ac {channels} \"{output}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
@@ -210,7 +210,7 @@ namespace PeltaVio.FFmpeg
             var inputFilePath = inputFilePath_;
             var output = outputFilePath_;
             var volume = volume_;
-            string ffmpegArgs = $"-i \"{inputFilePath}\" -af \"volume={volume}\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -af \"volume={volume}\" \"{output}\"";
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
             p.StartInfo.Arguments = ffmpegArgs;
@@ -252,7 +252,7 @@ namespace PeltaVio.FFmpeg
         {
             var inputFilePath = inputFilePath_;
             var output = outputFilePath_;
-            string ffmpegArgs = $"-i \"{inputFilePath}\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" \"{output}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
@@ -361,7 +361,7 @@ namespace PeltaVio.FFmpeg
         {
             string inputFilePath = inputFilePath_;
             string outputFilePath = outputFilePath_;
-            string ffmpegArgs = $"-i \"{inputFilePath}\" -vn -acodec libmp3lame \"{outputFilePath}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -vn -acodec libmp3lame \"{outputFilePath}\"";
 
             Process ffmpegProcess = new Process();
 
@@ -419,8 +419,8 @@ namespace PeltaVio.FFmpeg
             // ffmpeg的参数:silenceremove(静音去除)
             //stop_duration:静音时长，单位：秒
             //stop_threshold：静音阈值
-            var pause = (pause_*0.001).ToString();
-            string ffmpegArgs = $" -i \"{inputFilePath}\" -af silenceremove=stop_periods=-1:stop_duration={pause}:stop_threshold=-55dB \"{outputFilePath}\" ";
+            var pause = (pause_*0.001).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            string ffmpegArgs = $" -y -i \"{inputFilePath}\" -af silenceremove=stop_periods=-1:stop_duration={pause}:stop_threshold=-55dB \"{outputFilePath}\" ";
 
             Process ffmpegProcess = new Process();
 
@@ -467,7 +467,7 @@ namespace PeltaVio.FFmpeg
             var inputFilePath = inputFilePath_;
             var outputFilePath = outputFilePath_;
             var md5 = Guid.NewGuid().ToString().Replace("-", "");
-            string ffmpegArgs = $"-i \"{inputFilePath}\" -metadata md5={md5} \"{outputFilePath}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -metadata md5={md5} \"{outputFilePath}\"";
 
             Process ffmpegProcess = new Process();
 

@@ -40,6 +40,13 @@ namespace PeltaVio.Utils
             }
             catch (Exception ex)
             {
+                if (isShowLoading)
+                {
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        DialogUtil.CloseLoadingUploadDialog();
+                    });
+                }
                 MessageBox.Show(ex.ToString());
                 throw;
             }

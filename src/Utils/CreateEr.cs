@@ -12,6 +12,9 @@ namespace PeltaVio.Utils
     /// </summary>
     class CreateEr
     {
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// 直接显示
         /// </summary>
@@ -25,6 +28,9 @@ namespace PeltaVio.Utils
             System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(100, System.Drawing.Color.Black, System.Drawing.Color.White, null, 15, 6, true);
             IntPtr hBitmap = qrCodeImage.GetHbitmap();
             System.Windows.Media.ImageSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            // The image source holds its own copy of the pixels.
+            DeleteObject(hBitmap);
+            qrCodeImage.Dispose();
             return bitmapSource;
         }
 

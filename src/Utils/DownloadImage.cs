@@ -8,10 +8,10 @@ namespace PeltaVio.Utils
     {
         public static string DownloadUserHeadImage(string imageUrl, string fileName)
         {
-            // 下载文件到当前目录
+            // 下载文件到程序目录
             using (WebClient client = new WebClient())
             {
-                client.DownloadFile(imageUrl, fileName); // 指定下载的文件名
+                client.DownloadFile(imageUrl, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName)); // 指定下载的文件名
             }
 
             // 创建图片文件的完整路径

@@ -11,7 +11,7 @@ namespace PeltaVio.Utils
         /// <returns></returns>
         public static string filterText(string text)
         {
-            string newText = text.Replace( "\r\n", ",").Replace("\r", ",").Replace("\n", ",").Replace("｀", ",").Replace("～", ",").Replace("！", "。").Replace("@", ",").Replace("＃", ",").Replace("＄", "$").Replace("……", ",").Replace("&", ",").Replace("＊", ",").Replace("《", ",").Replace("》", ",").Replace("<", ",").Replace(">", ",").Replace("（", ",").Replace("）", ",").Replace("＋", ",").Replace("—", ",").Replace("[：]", ",").Replace("？", ",").Replace("／", ",").Replace("｜", ",").Replace("[《]", ",").Replace("[》]", ",").Replace("~", ",").Replace("!", ",").Replace("#", ",").Replace("＆", ",").Replace("&", ",").Replace("^","").Replace("'","").Trim();
+            string newText = text.Replace( "\r\n", ",").Replace("\r", ",").Replace("\n", ",").Replace("｀", ",").Replace("～", ",").Replace("！", "。").Replace("@", ",").Replace("＃", ",").Replace("＄", "$").Replace("……", ",").Replace("&", ",").Replace("＊", ",").Replace("《", ",").Replace("》", ",").Replace("<", ",").Replace(">", ",").Replace("（", ",").Replace("）", ",").Replace("＋", ",").Replace("—", ",").Replace("：", ",").Replace("？", ",").Replace("／", ",").Replace("｜", ",").Replace("[《]", ",").Replace("[》]", ",").Replace("~", ",").Replace("!", ",").Replace("#", ",").Replace("＆", ",").Replace("&", ",").Replace("^","").Replace("'","").Trim();
             return newText;
         }
     }

@@ -19,7 +19,7 @@ namespace PeltaVio.Utils
             {
                 templateContent = value;
                 //调用委托
-                propertyChangedHandler_templateContent.Invoke(templateContent);
+                propertyChangedHandler_templateContent?.Invoke(templateContent);
             }
         }
       

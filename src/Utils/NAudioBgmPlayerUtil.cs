@@ -19,11 +19,14 @@ namespace PeltaVio.Utils
         public void Play(string url)
         {
             _url = url;
+            // The old player's stop must not start the music again.
+            player.PlaybackStopped -= OnPlaybackStopped;
             if (player.PlaybackState != PlaybackState.Stopped)
             {
                 player?.Stop();
-                player?.Dispose();
             }
+            player?.Dispose();
+            reader?.Dispose();
 
             reader = new MediaFoundationReader(url);
             player = new WaveOutEvent();
@@ -39,6 +42,7 @@ namespace PeltaVio.Utils
             {
                 player?.Stop();
                 player?.Dispose();
+                reader?.Dispose();
                 _isPlaying = false;
             }
         }

@@ -23,11 +23,14 @@ namespace PeltaVio.Utils
         {
             _isSwitchPlayer = false;
             _isSynth = isSynth;
+            // The old player is released without a stop notice; the new clip's stop is reported.
+            player.PlaybackStopped -= OnPlaybackStopped;
             if (player.PlaybackState != PlaybackState.Stopped)
             {
-                player?.Pause();
-                _isSwitchPlayer = true;
+                player?.Stop();
             }
+            player?.Dispose();
+            reader?.Dispose();
 
 
             reader = new MediaFoundationReader(url);

@@ -29,6 +29,8 @@ namespace PeltaVio.Utils
                 //针对2次以上播放的时 前一次播放时预览试听按钮状态改为停止播放
                 if (player.PlaybackState != PlaybackState.Stopped)
                 {
+                    // The old player's stop must not release the new one.
+                    player.PlaybackStopped -= OnPlaybackStopped;
                     reader?.Dispose();
                     player?.Stop();
                     player?.Dispose();

@@ -32,6 +32,7 @@ namespace PeltaVio.Utils
                 catch (Exception ex)
                 {
                     sr.Close();
+                    throw;
                 }
             }
             return strDocContent;

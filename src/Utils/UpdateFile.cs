@@ -35,7 +35,7 @@ namespace PeltaVio.Utils
 
                 DateTime currentTime = DateTime.Now;
                 Uri uri = AliyunOssUtil.upload("web2/" + AliType + "/" +currentTime.Year + "/"+ currentTime.Month+"/"+currentTime.Day +"/"+
-                    APP.UserId + DateTimeOffset.Now.ToUniversalTime().Second + "." + Type, _filePath);
+                    APP.UserId + DateTimeOffset.Now.ToUnixTimeMilliseconds() + "." + Type, _filePath);
 
                 data.Add("FileName", _fileName.Split(new char[1] { '.' })[0]);
                 data.Add("FileUrl", uri.ToString());
