@@ -20,6 +20,15 @@ namespace PeltaVio
         //互斥体
         private Mutex mutex;
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool IsIconic(IntPtr hWnd);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool SetForegroundWindow(IntPtr hWnd);
+
         public App()
         {
             // 订阅启动事件
@@ -36,11 +45,16 @@ namespace PeltaVio
             // bRet is false when another process already owns the named mutex. The field keeps the
             // handle open for the life of the first instance.
             if (!bRet)
-            { //运行实例
-                MainWindow mainWindow = Current.Windows.Cast<Window>().FirstOrDefault(window => window is MainWindow) as MainWindow;
-                if (mainWindow != null)
+            { //运行实例：把已运行的那个窗口带到前面
+                System.Diagnostics.Process current = System.Diagnostics.Process.GetCurrentProcess();
+                System.Diagnostics.Process running = System.Diagnostics.Process.GetProcessesByName(current.ProcessName).FirstOrDefault(p => p.Id != current.Id);
+                if (running != null && running.MainWindowHandle != IntPtr.Zero)
                 {
-                    mainWindow.Show();
+                    if (IsIconic(running.MainWindowHandle))
+                    {
+                        ShowWindow(running.MainWindowHandle, 9);
+                    }
+                    SetForegroundWindow(running.MainWindowHandle);
                 }
                 // 如果程序已经运行，直接退出
                 Environment.Exit(0);

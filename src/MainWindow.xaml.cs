@@ -110,9 +110,8 @@ namespace PeltaVio
         //获取开关
         private async void GetControl()
         {
-            // The path is built from the working directory, which depends on how the process was
-            // started, unlike the base directory used in Window_Close.
-            string dir = System.IO.Directory.GetCurrentDirectory();
+            // The old program is looked for beside the running one, where the update left it.
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
             string filePath = Path.Combine(dir, "录音鸭.old");
             if (File.Exists(filePath))
             {
@@ -139,14 +138,21 @@ namespace PeltaVio
                 var newversioncode = result["newversioncode"].ToString();
                 string version = newversioncode.Split('|')[0];
                 string mandatory = newversioncode.Split('|')[1];
-                // Versions are compared by dropping the dots and reading the digits as one
-                // integer. "1.3.0" gives 130, which is above the 120 from "1.2.0", so the update
-                // dialog opens.
-                var newVersion = int.Parse(version.Replace(".", ""));
-                var currentVersion = int.Parse("1.2.0".Replace(".", ""));
+                // Versions are compared part by part, so "1.3" and "1.3.0" are both above "1.2.0"
+                // and the update dialog opens.
+                var newVersion = new Version(version);
+                var currentVersion = new Version("1.2.0");
                 if (currentVersion < newVersion)
                 {
-                    ShowUpdate_Mandatory();
+                    if (adornerLayer == null)
+                    {
+                        // The answer came before Loaded built the overlays: show it once they exist.
+                        Loaded += (s, e) => ShowUpdate_Mandatory();
+                    }
+                    else
+                    {
+                        ShowUpdate_Mandatory();
+                    }
                 }
                 // The code is saved whether or not an update was offered.
                 UserInfo.UpdateSettingString("newversioncode", newversioncode);

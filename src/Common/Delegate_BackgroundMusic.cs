@@ -14,7 +14,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -31,7 +31,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -48,7 +48,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -64,7 +64,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -81,7 +81,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -98,7 +98,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -115,7 +115,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -132,7 +132,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }
@@ -149,7 +149,7 @@ namespace PeltaVio.Common
             set
             {
                 templateContent = value;
-                Get(templateContent);
+                Get?.Invoke(templateContent);
             }
         }
     }

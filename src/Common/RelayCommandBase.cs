@@ -16,11 +16,11 @@ namespace PeltaVio.Common
         public event EventHandler CanExecuteChanged;
 
         //判断是否设置委托并返回对应值
-        //如果设置了委托属性则返回对应委托运行返回值
+        //如果设置了委托属性则返回对应委托运行返回值，没有设置则总可执行
         //说明：命令将根据此方法返回值判断当前可执行状态
         public bool CanExecute(object parameter)
         {
-            return DoCanExcute?.Invoke(parameter) ?? false;
+            return DoCanExcute?.Invoke(parameter) ?? true;
         }
 
         /// <summary>

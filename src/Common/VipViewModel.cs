@@ -18,11 +18,21 @@ namespace PeltaVio.Common
 
         private async void initVipDatas()
         {
-            var resultDatas = await RequestApi.queryProductInfo(null);
-            var array = (Newtonsoft.Json.Linq.JArray)resultDatas["product"];
+            Newtonsoft.Json.Linq.JArray array;
+            try
+            {
+                var resultDatas = await RequestApi.queryProductInfo(null);
+                array = (Newtonsoft.Json.Linq.JArray)resultDatas["product"] ?? new Newtonsoft.Json.Linq.JArray();
+            }
+            catch (Exception)
+            {
+                // Without the product list the plan list stays empty.
+                return;
+            }
             foreach (Newtonsoft.Json.Linq.JObject product in array)
             {
-                int index = array.IndexOf(product);
+                // The index is the plan's place in VipInfoModels, so the first VIP plan is checked.
+                int index = VipInfoModels.Count;
                 if (product["productType"].ToString().Equals("2"))
                 {
                     bool isChecked = false;

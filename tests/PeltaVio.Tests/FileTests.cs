@@ -1,5 +1,6 @@
 using NAudio.Wave;
 using NPOI.XWPF.UserModel;
+using PeltaVio.Common;
 using PeltaVio.Utils;
 using System.IO;
 using System.Windows;
@@ -28,6 +29,14 @@ namespace PeltaVio.Tests
 
             Assert.Equal("第一段第二段", content.Replace("<br>", "").Replace("&nbsp", ""));
             Assert.Equal("", ReadDocxUtil.ReadFileContentDoc(path + ".missing"));
+        }
+
+        [Fact]
+        public void PlaybackStopNoticeIsKeptWithoutAListener()
+        {
+            Delegate_PlayStopped.Send = "0";
+
+            Assert.Equal("0", Delegate_PlayStopped.Send);
         }
 
         [Fact]

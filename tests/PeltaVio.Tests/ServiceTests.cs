@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using PeltaVio.Api;
+using System;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -16,7 +17,7 @@ namespace PeltaVio.Tests
             Assert.Equal("0", result["status"].ToString());
             string[] code = result["newversioncode"].ToString().Split('|');
             Assert.Equal(2, code.Length);
-            Assert.False(int.Parse("1.2.0".Replace(".", "")) < int.Parse(code[0].Replace(".", "")));
+            Assert.False(new Version("1.2.0") < new Version(code[0]));
         }
 
         [Fact]
