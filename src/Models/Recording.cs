@@ -94,6 +94,11 @@ namespace PeltaVio.Models
 
             public String text { set; get; }
 
+            /// <summary>
+            /// The recognizer's result as it came, each line with its "[start,end]" times, for SRT.
+            /// </summary>
+            public String timedText { set; get; }
+
 
             /// <summary>
             /// The constructor sets values through the notifying setters, but no handler is

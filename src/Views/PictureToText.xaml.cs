@@ -103,7 +103,7 @@ namespace PeltaVio.Views
                     string file = files[0];
                     if (File.Exists(file))
                     {
-                        string suffixName = Path.GetExtension(Path.GetFileName(file));
+                        string suffixName = Path.GetExtension(Path.GetFileName(file)).ToLower();
                         if (suffixName != ".png" && suffixName != ".jpg" && suffixName != ".jpeg" && suffixName != ".bmp")
                         {
                             System.Windows.MessageBox.Show("请选择图片");

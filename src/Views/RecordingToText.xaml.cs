@@ -71,9 +71,8 @@ namespace PeltaVio.Views
                     if (System.IO.File.Exists(file))
                     {
                         System.Console.WriteLine("拖拽的文件：" + Path.GetFileName(file));
-                        string ext = Path.GetExtension(Path.GetFileName(file)); //获取文件名后缀
-                        // The comparison is case-sensitive, so "song.MP3" does not match and is
-                        // skipped.
+                        string ext = Path.GetExtension(Path.GetFileName(file)).ToLower(); //获取文件名后缀
+                        // The comparison ignores case, so "song.MP3" is taken too.
                         if (ext != ".mp3" && ext != ".m4a" && ext != ".aac" && ext != ".flac" && ext != ".ac3" && ext != ".ape" && ext != ".wav")
                         {
                             continue;
@@ -128,9 +127,8 @@ namespace PeltaVio.Views
                         string[] filePaths = Directory.GetFiles(file);
                         if (filePaths.Length == 0)
                         {
-                            // An empty folder ends the whole drop. Later dropped entries are not
-                            // read, and the empty-list message below is not shown.
-                            return;
+                            // An empty folder is passed over; later dropped entries are still read.
+                            continue;
                         }
                         for (int i = 0; i < filePaths.Length; i++)
                         {
@@ -145,7 +143,7 @@ namespace PeltaVio.Views
                                 MessageBox.Show("最多同时上传8个文件！");
                                 return;
                             }
-                            string ext = Path.GetExtension(Path.GetFileName(filePaths[i])); //获取文件名后缀
+                            string ext = Path.GetExtension(Path.GetFileName(filePaths[i])).ToLower(); //获取文件名后缀
                             if (ext != ".mp3" && ext != ".m4a" && ext != ".aac" && ext != ".flac" && ext != ".ac3" && ext != ".ape" && ext != ".wav")
                             {
                                 continue;
@@ -303,7 +301,7 @@ namespace PeltaVio.Views
                     MessageBox.Show("最多同时上传8个文件！");
                     return;
                 }
-                string ext = Path.GetExtension(Path.GetFileName(filePaths[i])); //获取文件名后缀
+                string ext = Path.GetExtension(Path.GetFileName(filePaths[i])).ToLower(); //获取文件名后缀
                 if (ext != ".mp3" && ext != ".m4a" && ext != ".aac" && ext != ".flac" && ext != ".ac3" && ext != ".ape" && ext != ".wav")
                 {
                     continue;
@@ -420,9 +418,9 @@ namespace PeltaVio.Views
             {
                 try
                 {
-                    // The base name is everything before the first dot, so "a.b.mp3" gives
-                    // "a.txt". An existing file with that name is overwritten.
-                    string fileName = recording.name.Split(new char[] { '.' })[0] + ".txt";
+                    // The base name is the name without its extension, so "a.b.mp3" gives
+                    // "a.b.txt". An existing file with that name is overwritten.
+                    string fileName = Path.GetFileNameWithoutExtension(recording.name) + ".txt";
 
                     // 确保指定的文件夹存在
                     if (!Directory.Exists(filePath))
@@ -440,14 +438,17 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("保存文件时发生错误：" + ex.Message);
+                    MessageBox.Show("保存TXT文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (word.IsChecked == true)
             {
+                Microsoft.Office.Interop.Word.Application wordApp = null;
+                Microsoft.Office.Interop.Word.Document document = null;
                 try
                 {
-                    string fileName = recording.name.Split(new char[] { '.' })[0] + ".docx";
+                    string fileName = Path.GetFileNameWithoutExtension(recording.name) + ".docx";
                     // 确保指定的文件夹存在
                     if (!Directory.Exists(filePath))
                     {
@@ -455,9 +456,9 @@ namespace PeltaVio.Views
                     }
                     // 使用 Path.Combine 组合文件夹路径和文件名
                     string completeFilePath = Path.Combine(filePath, fileName);
-                    Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
+                    wordApp = new Microsoft.Office.Interop.Word.Application();
                     Microsoft.Office.Interop.Word.Documents documents = wordApp.Documents;
-                    Microsoft.Office.Interop.Word.Document document = documents.Add();
+                    document = documents.Add();
 
                     // 添加文字到Word文档
                     document.Range().Text = text;
@@ -473,19 +474,29 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("保存Word文件时发生错误：" + ex.Message);
+                    // Word is closed on a failure too, so no hidden Word process stays behind.
+                    document?.Close();
+                    wordApp?.Quit();
+                    MessageBox.Show("保存Word文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (pdf.IsChecked == true)
             {
+                FileStream stream = null;
                 try
                 {
-                    string fileName = recording.name.Split(new char[] { '.' })[0] + ".pdf";
+                    string fileName = Path.GetFileNameWithoutExtension(recording.name) + ".pdf";
+                    // 确保指定的文件夹存在
+                    if (!Directory.Exists(filePath))
+                    {
+                        Directory.CreateDirectory(filePath);
+                    }
                     // 使用 Path.Combine 组合文件夹路径和文件名
                     string completeFilePath = Path.Combine(filePath, fileName);
                     Document document = new Document(PageSize.A4);
                     // 创建PDF文件流
-                    PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(completeFilePath, FileMode.Create));
+                    PdfWriter writer = PdfWriter.GetInstance(document, stream = new FileStream(completeFilePath, FileMode.Create));
                     //打开PDF文件
                     document.Open();
                     document.Add(new Paragraph(text, new Font(BaseFont.CreateFont("STSong-Light", "UniGB-UCS2-H", BaseFont.NOT_EMBEDDED), 12)));
@@ -495,36 +506,38 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
+                    stream?.Dispose();
                     MessageBox.Show("保存PDF文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (srt.IsChecked == true)
             {
                 try
                 {
-                    string fileName = recording.name.Split(new char[] { '.' })[0] + ".srt";
+                    string fileName = Path.GetFileNameWithoutExtension(recording.name) + ".srt";
+                    // 确保指定的文件夹存在
+                    if (!Directory.Exists(filePath))
+                    {
+                        Directory.CreateDirectory(filePath);
+                    }
 
                     // 使用 Path.Combine 组合文件夹路径和文件名
                     string completeFilePath = Path.Combine(filePath, fileName);
                     // 创建或打开SRT文件，如果文件已存在，则覆盖其内容
                     using (StreamWriter writer = new StreamWriter(completeFilePath, false, Encoding.UTF8))
                     {
-                        // 写入SRT字幕内容
-                        string[] lines = text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                        for (int i = 0; i < lines.Length; i++)
-                        {
-                            writer.WriteLine($"{i + 1}");
-                            writer.WriteLine($"{lines[i]}");
-                            writer.WriteLine(); // 空行分隔不同的字幕块
-                        }
+                        // 写入SRT字幕内容：每句一个编号、时间轴和文字，空行分隔不同的字幕块
+                        writer.Write(SrtUtil.ToSrt(recording.timedText));
                     }
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show("下载SRT文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
-            // This is shown after every branch, including one whose catch ran.
+            // This is shown only when the file was written: every catch above returns.
             MessageBox.Show("下载完成");
         }
 
@@ -580,63 +593,73 @@ namespace PeltaVio.Views
                 return;
             }
             convertBtn.IsEnabled = false;
+            // The pass works on the rows as they are now and carries each row itself, so deleting
+            // or clearing rows meanwhile leaves the other rows' results where they belong.
+            List<Recording> recordings = RecordingLists.ToList();
 
             Thread thread = new Thread(new ThreadStart(() =>
             {
-                for (int i = 0; i < RecordingLists.Count; i++)
+                for (int i = 0; i < recordings.Count; i++)
                 {
-                    // Items whose Action is "1" are left out of this pass.
-                    if ("1" == RecordingLists[i].Action)
+                    // Items whose Action is "1" are done, and those in "0" are still converting
+                    // from an earlier pass: both are left out of this pass.
+                    if ("1" == recordings[i].Action || "0" == recordings[i].convertStatus)
                     {
                         continue;
                     }
-                    // i is a position in RecordingLists, not Recording.id. The same position is
-                    // carried through Upload, getTaskId and DescribeTaskStatus, so removing an
-                    // item during a conversion shifts which item later updates reach.
-                    ChangeConvertStatus(i, "0");
+                    ChangeConvertStatus(recordings[i], "0");
                     // Upload and task creation run one file at a time on this thread. Only the
                     // status polling goes on after the loop moves to the next file.
-                    Upload(i, RecordingLists[i].path);
+                    try
+                    {
+                        Upload(recordings[i], recordings[i].path);
+                    }
+                    catch (Exception)
+                    {
+                        System.Windows.MessageBox.Show(recordings[i].path + "解析失败");
+                        ChangeConvertStatus(recordings[i], "-1");
+                    }
                 }
+                // The button comes back once every file is uploaded and has its task.
+                Dispatcher.Invoke(() => convertBtn.IsEnabled = true);
 
             }));
             thread.Start();
-            convertBtn.IsEnabled = true;
         }
 
-        private void ChangeConvertStatus(int id, string status)
+        private void ChangeConvertStatus(Recording recording, string status)
         {
             if ("-1" == status)
             {
-                RecordingLists[id].convertStatus = "-1";
-                RecordingLists[id].convertStatusToolTip = "待转换";
+                recording.convertStatus = "-1";
+                recording.convertStatusToolTip = "待转换";
             }
             if ("0" == status)
             {
-                RecordingLists[id].convertStatus = "0";
-                RecordingLists[id].convertStatusToolTip = "转换中";
+                recording.convertStatus = "0";
+                recording.convertStatusToolTip = "转换中";
             }
             if ("1" == status)
             {
-                RecordingLists[id].convertStatus = "1";
-                RecordingLists[id].convertStatusToolTip = "转换完成";
+                recording.convertStatus = "1";
+                recording.convertStatusToolTip = "转换完成";
                 // This also sets action to "1", which makes the item template hide the grey close
                 // and folder icons and show the red delete, preview and download icons.
-                RecordingLists[id].action = "1";
+                recording.action = "1";
             }
         }
 
-        private void Upload(int i, string filePath)
+        private void Upload(Recording recording, string filePath)
         {
             DateTime timenow = DateTime.Now;
             // The key is web2/music/year/month/day/, then the user id, then seconds since 1970
             // including the fractional part. Parts have no zero padding (month 3 gives "3"), and
             // the key always ends in .mp3 whatever the source format.
             Uri url = AliyunOssUtil.upload("web2/music/" + timenow.Year.ToString() + "/" + timenow.Month.ToString() + "/" + timenow.Day.ToString() + "/" + APP.UserId + (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds.ToString() + ".mp3", filePath, false);
-            getTaskId(i, url.ToString());
+            getTaskId(recording, url.ToString());
         }
 
-        public string getTaskId(int i, string url)
+        public string getTaskId(Recording recording, string url)
         {
             // An empty or null url returns "" without creating a task, so the item stays in the
             // "0" in-progress state set before Upload.
@@ -675,11 +698,11 @@ namespace PeltaVio.Views
             // returns the task id while the service may still be working. The result arrives later
             // through polling.
             string taskId = isResult["Data"]["TaskId"].ToString();
-            DescribeTaskStatus(i, taskId);
+            DescribeTaskStatus(recording, taskId);
             return taskId;
         }
 
-        public async void DescribeTaskStatus(int i, string taskId)
+        public async void DescribeTaskStatus(Recording recording, string taskId)
         {
             Credential cred = new Credential
             {
@@ -696,38 +719,43 @@ namespace PeltaVio.Views
             // here, before the try below.
             req.TaskId = (ulong)Convert.ToInt64(taskId);
 
-            DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
-            Newtonsoft.Json.Linq.JObject isResult;
-            isResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
             try
             {
+                DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
+                Newtonsoft.Json.Linq.JObject isResult;
+                isResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
                 // Status "2" is treated as finished and "3" as failed. Any other value means the
                 // task is still running.
                 if (isResult["Data"]["Status"].ToString() == "2")
                 {
                     string result = isResult["Data"]["Result"].ToString();
+                    recording.timedText = result;
                     // Strips every bracketed run from the text, e.g. "[a,b]  你好\n[c,d]  再见"
                     // becomes "  你好\n  再见". An empty pair "[]" is kept because the pattern needs
                     // at least one character inside.
                     result = System.Text.RegularExpressions.Regex.Replace(result, @"\[[^\]]+\]", "");
-                    RecordingLists[i].text = result;
-                    ChangeConvertStatus(i, "1");
+                    recording.text = result;
+                    ChangeConvertStatus(recording, "1");
                 }
                 else if (isResult["Data"]["Status"].ToString() == "3")
                 {
                     // A failed task goes back to the pending state and leaves action as it was.
-                    System.Windows.MessageBox.Show(RecordingLists[i].path + "解析失败");
-                    ChangeConvertStatus(i, "-1");
+                    System.Windows.MessageBox.Show(recording.path + "解析失败");
+                    ChangeConvertStatus(recording, "-1");
                 }
                 else
                 {
                     // Any status other than 2 or 3 triggers another poll one second later. The
                     // recursive call is not awaited, and the number of polls has no limit.
                     await Task.Delay(1000);
-                    DescribeTaskStatus(i, taskId);
+                    DescribeTaskStatus(recording, taskId);
                 }
             }
             catch  {
+                // A failed status request or an answer without its fields ends this file's
+                // conversion: it goes back to pending, so it can be converted again.
+                System.Windows.MessageBox.Show(recording.path + "解析失败");
+                ChangeConvertStatus(recording, "-1");
             }
 
         }

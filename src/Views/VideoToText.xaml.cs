@@ -76,9 +76,9 @@ namespace PeltaVio.Views
 
                         Console.WriteLine("拖拽的文件：" + System.IO.Path.GetFileName(file));
 
-                        string fileExtension = Path.GetExtension(Path.GetFileName(file));
+                        string fileExtension = Path.GetExtension(Path.GetFileName(file)).ToLower();
 
-                        // The comparison is exact and case-sensitive, so ".MP4" is skipped.
+                        // The comparison ignores case, so ".MP4" is taken too.
                         if (fileExtension != ".mp4" && fileExtension != ".avi" && fileExtension != ".mov" && fileExtension != ".wmv" && fileExtension != ".flv" && fileExtension != ".mkv")
                         {
                             continue;
@@ -135,11 +135,10 @@ namespace PeltaVio.Views
                         // Directory.GetFiles returns top-level files only, so subfolders are not
                         // scanned.
                         string[] videoFiles = Directory.GetFiles(file);
-                        // An empty folder returns from the whole handler, skipping any other
-                        // dropped items and the empty-list message.
+                        // An empty folder is passed over; the other dropped items are still read.
                         if (videoFiles.Length == 0)
                         {
-                            return;
+                            continue;
                         }
                         for (int i = 0; i < videoFiles.Length; i++)
                         {
@@ -154,7 +153,7 @@ namespace PeltaVio.Views
                                 MessageBox.Show("最多同时上传8个文件！");
                                 return;
                             }
-                            string fileExtension = Path.GetExtension(Path.GetFileName(videoFiles[i]));
+                            string fileExtension = Path.GetExtension(Path.GetFileName(videoFiles[i])).ToLower();
                             if (fileExtension != ".mp4" && fileExtension != ".avi" && fileExtension != ".mov" && fileExtension != ".wmv" && fileExtension != ".flv" && fileExtension != ".mkv")
                             {
                             }
@@ -310,7 +309,7 @@ namespace PeltaVio.Views
                     MessageBox.Show("最多同时上传8个文件！");
                     return;
                 }
-                string fileExtension = Path.GetExtension(Path.GetFileName(files[i]));
+                string fileExtension = Path.GetExtension(Path.GetFileName(files[i])).ToLower();
                 if (fileExtension != ".mp4" && fileExtension != ".avi" && fileExtension != ".mov" && fileExtension != ".wmv" && fileExtension != ".flv" && fileExtension != ".mkv")
                 {
                 }
@@ -434,10 +433,9 @@ namespace PeltaVio.Views
 
                 try
                 {
-                    // The name is cut at the first dot, so "a.b.mp4" becomes "a.txt". An existing
-                    // file with that name is overwritten.
-                    string fileName = $"{recording.name.Split('.')[0]}.txt"; // 文件名
-                    // Only the TXT and Word branches create a missing folder.
+                    // The name is the name without its extension, so "a.b.mp4" becomes "a.b.txt". An
+                    // existing file with that name is overwritten.
+                    string fileName = $"{Path.GetFileNameWithoutExtension(recording.name)}.txt"; // 文件名
                     if (!Directory.Exists(selectedFolderPath))
                     {
                         Directory.CreateDirectory(selectedFolderPath);
@@ -450,14 +448,17 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("保存文件时发生错误：" + ex.Message);
+                    MessageBox.Show("保存TXT文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (word.IsChecked == true)
             {
+                Microsoft.Office.Interop.Word.Application wordApp = null;
+                Microsoft.Office.Interop.Word.Document wordDoc = null;
                 try
                 {
-                    string fileName = $"{recording.name.Split('.')[0]}.docx"; // 文件名
+                    string fileName = $"{Path.GetFileNameWithoutExtension(recording.name)}.docx"; // 文件名
                     if (!Directory.Exists(selectedFolderPath))
                     {
                         Directory.CreateDirectory(selectedFolderPath);
@@ -466,8 +467,8 @@ namespace PeltaVio.Views
 
                     // Word automation through COM needs Word installed on the machine. The
                     // document is closed before the application quits.
-                    Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
-                    Microsoft.Office.Interop.Word.Document wordDoc = wordApp.Documents.Add();
+                    wordApp = new Microsoft.Office.Interop.Word.Application();
+                    wordDoc = wordApp.Documents.Add();
                     wordDoc.Range().Text = text;
                     wordDoc.SaveAs2(filePath);
                     wordDoc.Close();
@@ -476,20 +477,29 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("保存Word文件时发生错误：" + ex.Message);
+                    // Word is closed on a failure too, so no hidden Word process stays behind.
+                    wordDoc?.Close();
+                    wordApp?.Quit();
+                    MessageBox.Show("保存Word文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (pdf.IsChecked == true)
             {
+                FileStream stream = null;
                 try
                 {
-                    string fileName = $"{recording.name.Split('.')[0]}.pdf"; // 文件名
+                    string fileName = $"{Path.GetFileNameWithoutExtension(recording.name)}.pdf"; // 文件名
+                    if (!Directory.Exists(selectedFolderPath))
+                    {
+                        Directory.CreateDirectory(selectedFolderPath);
+                    }
                     string filePath = System.IO.Path.Combine(selectedFolderPath, fileName); // 文件保存路径
                     // 创建PDF文档对象
                     Document pdfDocument = new Document(PageSize.A4);
 
                     // 创建PDF写入器对象
-                    PdfWriter pdfWriter = PdfWriter.GetInstance(pdfDocument, new FileStream(filePath, FileMode.Create));
+                    PdfWriter pdfWriter = PdfWriter.GetInstance(pdfDocument, stream = new FileStream(filePath, FileMode.Create));
 
                     // 打开PDF文档
                     pdfDocument.Open();
@@ -503,7 +513,9 @@ namespace PeltaVio.Views
                 }
                 catch (Exception ex)
                 {
+                    stream?.Dispose();
                     MessageBox.Show("保存PDF文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
             else if (srt.IsChecked == true)
@@ -511,27 +523,25 @@ namespace PeltaVio.Views
 
                 try
                 {
-                    string fileName = $"{recording.name.Split('.')[0]}.srt"; // 文件名
+                    string fileName = $"{Path.GetFileNameWithoutExtension(recording.name)}.srt"; // 文件名
+                    if (!Directory.Exists(selectedFolderPath))
+                    {
+                        Directory.CreateDirectory(selectedFolderPath);
+                    }
                     string filePath = System.IO.Path.Combine(selectedFolderPath, fileName); // 文件保存路径
                     using (StreamWriter writer = new StreamWriter(filePath, false, Encoding.UTF8))
                     {
-                        // Each non-empty line becomes one cue, numbered from 1, with no
-                        // timestamps. "a\r\nb" gives cue 1 "a" and cue 2 "b".
-                        string[] lines = text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                        for (int i = 0; i < lines.Length; i++)
-                        {
-                            writer.WriteLine($"{i + 1}");
-                            writer.WriteLine(lines[i]);
-                            writer.WriteLine();
-                        }
+                        // Each recognized line becomes one cue, numbered from 1, with its time line.
+                        writer.Write(SrtUtil.ToSrt(recording.timedText));
                     }
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show("下载SRT文件时出现错误：" + ex.Message);
+                    return;
                 }
             }
-            // This is shown after every branch, including after a caught error.
+            // This is shown only when the file was written: every catch above returns.
             MessageBox.Show("下载完成");
         }
 
@@ -593,51 +603,60 @@ namespace PeltaVio.Views
             convertBtn.IsEnabled = false;
             // Items are handled one after another on a separate thread. Upload blocks until the
             // task is created, and the result polling then continues separately. Rows whose Action
-            // is "1" are skipped.
+            // is "1" are skipped, and so are rows still converting from an earlier pass. The pass
+            // works on the rows as they are now and carries each row itself, so deleting or
+            // clearing rows meanwhile leaves the other rows' results where they belong.
+            List<Recording> recordings = RecordingLists.ToList();
             Thread thread = new Thread(() =>
             {
-                for (int i = 0; i < RecordingLists.Count; i++)
+                for (int i = 0; i < recordings.Count; i++)
                 {
-                    if ("1" == RecordingLists[i].Action)
+                    if ("1" == recordings[i].Action || "0" == recordings[i].convertStatus)
                     {
                         continue;
                     }
-                    ChangeConvertStatus(i, "0");
-                    Upload(i, RecordingLists[i].path);
+                    ChangeConvertStatus(recordings[i], "0");
+                    try
+                    {
+                        Upload(recordings[i], recordings[i].path);
+                    }
+                    catch (Exception)
+                    {
+                        MessageBox.Show(recordings[i].path + "解析失败");
+                        ChangeConvertStatus(recordings[i], "-1");
+                    }
                 }
+                // The button comes back once every video is uploaded and has its task.
+                Dispatcher.Invoke(() => convertBtn.IsEnabled = true);
             });
             thread.Start();
-            // Thread.Start returns at once, so the button is enabled again while the uploads are
-            // still running.
-            convertBtn.IsEnabled = true;
         }
 
         /// <summary>
-        /// The first argument is an index into RecordingLists, not a Recording.id. The states are
-        /// "-1" pending, "0" converting and "1" done, and only "1" also sets action. Any other
-        /// value changes nothing.
+        /// The states are "-1" pending, "0" converting and "1" done, and only "1" also sets
+        /// action. Any other value changes nothing.
         /// </summary>
-        private void ChangeConvertStatus(int id, string status)
+        private void ChangeConvertStatus(Recording recording, string status)
         {
             if ("-1" == status)
             {
-                RecordingLists[id].convertStatus = "-1";
-                RecordingLists[id].convertStatusToolTip = "待转换";
+                recording.convertStatus = "-1";
+                recording.convertStatusToolTip = "待转换";
             }
             if ("0" == status)
             {
-                RecordingLists[id].convertStatus = "0";
-                RecordingLists[id].convertStatusToolTip = "转换中";
+                recording.convertStatus = "0";
+                recording.convertStatusToolTip = "转换中";
             }
             if ("1" == status)
             {
-                RecordingLists[id].convertStatus = "1";
-                RecordingLists[id].convertStatusToolTip = "转换完成";
-                RecordingLists[id].action = "1";
+                recording.convertStatus = "1";
+                recording.convertStatusToolTip = "转换完成";
+                recording.action = "1";
             }
         }
 
-        private void Upload(int i, string filePath)
+        private void Upload(Recording recording, string filePath)
         {
             DateTime nowDateTime = DateTime.Now;
             // The object key is web2/music/year/month/day/ followed by the user id, then the
@@ -648,9 +667,9 @@ namespace PeltaVio.Views
             Uri uri = AliyunOssUtil.upload("web2/music/" + nowDateTime.Year + "/" + nowDateTime.Month + "/" + nowDateTime.Day + "/"
                 + APP.UserId + (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds.ToString() + ".mp3", filePath, false);
             // getTaskId returns "" for a null or empty URL without contacting the speech service.
-            getTaskId(i, uri.ToString());
+            getTaskId(recording, uri.ToString());
         }
-        public string getTaskId(int i, string url)
+        public string getTaskId(Recording recording, string url)
         {
             if (url == "" || url == null)
             {
@@ -693,16 +712,16 @@ namespace PeltaVio.Views
             // throws.
             string taskId = a["Data"]["TaskId"].ToString();
             // 异步获取结果
-            DescribeTaskStatus(i, taskId);
+            DescribeTaskStatus(recording, taskId);
             return taskId;
         }
 
         /// <summary>
         /// Polls once a second until the task reaches Status "2" (success) or "3" (failure). Each
         /// wait ends with a fresh call that is not awaited, so the chain continues on its own.
-        /// Exceptions from the status request come before the try and are not caught here.
+        /// A failed status request or an answer without its fields returns the row to pending.
         /// </summary>
-        public async void DescribeTaskStatus(int i, string taskId)
+        public async void DescribeTaskStatus(Recording recording, string taskId)
         {
             Credential cred = new Credential
             {
@@ -724,39 +743,42 @@ namespace PeltaVio.Views
             DescribeTaskStatusRequest req = new DescribeTaskStatusRequest();
             // The id string is parsed as a signed 64-bit value and then cast to ulong.
             req.TaskId = (ulong)Convert.ToInt64(taskId);
-            DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
-            JObject b =
-                (JObject)JsonConvert
-                    .DeserializeObject(AbstractModel.ToJsonString(resp));
-
             try
             {
+                DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
+                JObject b =
+                    (JObject)JsonConvert
+                        .DeserializeObject(AbstractModel.ToJsonString(resp));
+
                 if (b["Data"]["Status"].ToString() == "2")
                 {
                     string result = b["Data"]["Result"].ToString();
+                    recording.timedText = result;
                     // Removes every bracketed segment, so "[0:1.0,0:2.0] 你好" becomes " 你好". Any
                     // other text in brackets is removed as well.
                     string removedText = Regex.Replace(result, @"\[[^\]]+\]", "");
                     // The text is stored before the status becomes "1". Copy checks only
                     // convertStatus, so it never sees a finished row without its text.
-                    RecordingLists[i].text = removedText;
-                    ChangeConvertStatus(i, "1");
+                    recording.text = removedText;
+                    ChangeConvertStatus(recording, "1");
                 }
                 else if (b["Data"]["Status"].ToString() == "3")
                 {
-                    MessageBox.Show(RecordingLists[i].path + "解析失败");
+                    MessageBox.Show(recording.path + "解析失败");
                     // Failure returns the row to pending "-1" without setting action.
-                    ChangeConvertStatus(i, "-1");
+                    ChangeConvertStatus(recording, "-1");
                 }
                 else
                 {
                     // 处理其他情况或轮询结果
                     await Task.Delay(1000);
-                    DescribeTaskStatus(i, taskId);
+                    DescribeTaskStatus(recording, taskId);
                 }
             }
             catch
             {
+                MessageBox.Show(recording.path + "解析失败");
+                ChangeConvertStatus(recording, "-1");
             }
         }
 
