@@ -277,7 +277,8 @@ namespace PeltaVio.UserComponent
             timer.Interval = TimeSpan.FromMilliseconds(1000);
             timer.Tick += async (s, e) =>
             {
-                // The timer waits while a status request is out, and runs on while the task is queued or running.
+                // The timer waits while a status request is out, and runs on while the task is
+                // queued or running.
                 timer.Stop();
                 try
                 {
