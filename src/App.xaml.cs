@@ -106,8 +106,8 @@ namespace PeltaVio
         {
             // A stored ID always wins, so the ID stays the same across runs, including one that
             // came from the GUID fallback.
-            string aaa = UserInfo.GetSettingString("machineId");
-            if (aaa != null && aaa != "")
+            string storedMachineId = UserInfo.GetSettingString("machineId");
+            if (storedMachineId != null && storedMachineId != "")
             {
                 APP.MachineId = UserInfo.GetSettingString("machineId");
             }

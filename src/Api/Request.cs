@@ -43,13 +43,13 @@ namespace PeltaVio.Api
             //返回数据
             HttpResponseMessage response = await client.PostAsync(requestUrl, requestParam);//异步方法
             var result = response.Content.ReadAsStringAsync().Result;
-            JObject aaa = JObject.Parse(result);
-            if(aaa.ContainsKey("code")&& "200"!= aaa["code"].ToString())
+            JObject envelope = JObject.Parse(result);
+            if(envelope.ContainsKey("code")&& "200"!= envelope["code"].ToString())
             {
-                MessageBox.Show(aaa["message"].ToString());
+                MessageBox.Show(envelope["message"].ToString());
                 return null;
             }
-            string responseCiphertext = aaa["data"].ToString();
+            string responseCiphertext = envelope["data"].ToString();
             string responseData = AesUtil.Decrypt(responseCiphertext, "winp" + key + aeskey, "");
             return JObject.Parse(responseData);
         }
@@ -79,15 +79,15 @@ namespace PeltaVio.Api
             JObject requestParamPlaintext = Param.requestParam(cmd, param);
             var client = new HttpClient();
             string requestParamJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(requestParamPlaintext);
-            string aa = "my" + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
-            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, aa);
+            string key = "my" + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
+            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, key);
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "application/json");
 
             //返回数据
             HttpResponseMessage response = await client.PostAsync(requestUrl, requestParam);//异步方法
             var result = response.Content.ReadAsStringAsync().Result;
             string responseCiphertext = JObject.Parse(result)["data"].ToString();
-            string responseData = DesUtil.Decrypt(responseCiphertext, aa);
+            string responseData = DesUtil.Decrypt(responseCiphertext, key);
             JObject data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(responseData);
             return data;
         }

@@ -104,8 +104,8 @@ namespace PeltaVio.UserComponent
             openFileDialog.RestoreDirectory = true;
             openFileDialog.Multiselect = false;
             openFileDialog.Filter = "音视频文件|*.mp3;*.mp4;*.wav;*.aac;*.ops";
-            bool selectorNot = (bool)openFileDialog.ShowDialog();
-            if (!selectorNot)
+            bool isSelected = (bool)openFileDialog.ShowDialog();
+            if (!isSelected)
             {
                 return;
             }
@@ -160,10 +160,10 @@ namespace PeltaVio.UserComponent
             openFileDialog.RestoreDirectory = true;
             openFileDialog.Multiselect = false;
             openFileDialog.Filter = "文本文件|*.txt;*.doc;*.docx;*.ass;*.srt";
-            bool selectorNot = (bool)openFileDialog.ShowDialog();
+            bool isSelected = (bool)openFileDialog.ShowDialog();
 
             //判断是否打开文件
-            if (selectorNot)
+            if (isSelected)
             {
                 _mainWindow.ShowLoading();
                 //得到文件的路径
@@ -171,16 +171,16 @@ namespace PeltaVio.UserComponent
                 //得到文件名+后缀名
                 string file = filePath.Substring(filePath.LastIndexOf("\\") + 1);
                 //得到文件后缀名
-                string fileName = file.Split('.').Last();
+                string fileExtension = file.Split('.').Last();
 
                 string fileContent = "";
 
                 try
                 {
-                    if (fileName == "docx" || fileName == "doc")
+                    if (fileExtension == "docx" || fileExtension == "doc")
                     {
-                        string aa = ReadDocxUtil.ReadFileContentDoc(filePath);
-                        fileContent = aa.Replace("<br>", "").Replace("&nbsp", "");
+                        string docText = ReadDocxUtil.ReadFileContentDoc(filePath);
+                        fileContent = docText.Replace("<br>", "").Replace("&nbsp", "");
                     }
                     else
                     {

@@ -78,7 +78,7 @@ namespace PeltaVio.UserComponent
             };
         }
 
-        private void LoginView_Loaded(object sender1, RoutedEventArgs e1)
+        private void LoginView_Loaded(object sender, RoutedEventArgs e)
         {
             String url = "https://open.weixin.qq.com/connect/qrconnect?appid=YOUR_APP_ID&redirect_uri=http%3A%2F%2Frecording.example&response_type=code&scope=snsapi_login&state=123456#wechat_redirect";
             webBrowser.Navigate(url);
@@ -89,7 +89,7 @@ namespace PeltaVio.UserComponent
             if (phoneNumber.Text.Trim().Length == 11)
             {
                 string phone = phoneNumber.Text.Trim();
-                System.Threading.Thread tread = new System.Threading.Thread(async () =>
+                System.Threading.Thread thread = new System.Threading.Thread(async () =>
                 {
                     try
                     {
@@ -102,7 +102,7 @@ namespace PeltaVio.UserComponent
                         Dispatcher.Invoke(() => System.Windows.MessageBox.Show("验证码发送失败，请稍后重试", ""));
                     }
                 });
-                tread.Start();
+                thread.Start();
                 int Verification_Code = 60;
                 TextBlock tb = sender as TextBlock;
                 string text = tb.Text.ToString();

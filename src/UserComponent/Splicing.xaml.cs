@@ -263,9 +263,9 @@ namespace PeltaVio.UserComponent
         /// </summary>
         public bool CheckAudioDevice()
         {
-            using (var devive = new MMDeviceEnumerator())
+            using (var enumerator = new MMDeviceEnumerator())
             {
-                MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                MMDeviceCollection devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
                 if (devices.Count > 0)
                     return true;
             }

@@ -85,7 +85,7 @@ namespace PeltaVio.UserComponent
         public async void initRecordsOfConsumption()
         {
             JObject result = await RequestApi.getBills(null);
-            List<RecordsOfConsumptionModle> recordsOfConsumptionList_ = new List<RecordsOfConsumptionModle>();
+            List<RecordsOfConsumptionModle> records = new List<RecordsOfConsumptionModle>();
             foreach (JObject bill in result["history"])
             {
                 RecordsOfConsumptionModle tempModel = new RecordsOfConsumptionModle(bill["description"].ToString(),
@@ -94,12 +94,12 @@ namespace PeltaVio.UserComponent
                                 bill["fee"].ToString(),
                                 bill["tradeno"].ToString(),
                                 bill["type"].ToString());
-                recordsOfConsumptionList_.Add(tempModel);
+                records.Add(tempModel);
             }
-            recordsOfConsumption.ItemsSource = recordsOfConsumptionList_;
+            recordsOfConsumption.ItemsSource = records;
 
             recordsOfConsumptionList.Clear();
-            recordsOfConsumptionList = recordsOfConsumptionList_;
+            recordsOfConsumptionList = records;
         }
 
         public void RadioButton1_Checked(object sender, RoutedEventArgs e)

@@ -129,7 +129,7 @@ namespace PeltaVio.UserComponent
                 // The previous file's player, reader and timer are released before the new ones.
                 if (_device != null)
                 {
-                    _device.PlaybackStopped -= Device_OnPlaybackStopped_;
+                    _device.PlaybackStopped -= Device_OnPlaybackStopped;
                     _device.Dispose();
                 }
                 _reader?.Dispose();
@@ -149,14 +149,14 @@ namespace PeltaVio.UserComponent
                 _cts = new CancellationTokenSource();
                 dt = new DispatcherTimer();
                 dt.Interval = TimeSpan.FromSeconds(0.5);
-                dt.Tick += (a, c) =>
+                dt.Tick += (s, args) =>
                 {
                     UpdateProgress();
                 };
 
                 dt.Start();
 
-                _device.PlaybackStopped += Device_OnPlaybackStopped_;
+                _device.PlaybackStopped += Device_OnPlaybackStopped;
             }
             catch (Exception ex)
             {
@@ -257,7 +257,7 @@ namespace PeltaVio.UserComponent
         /// Fires at end of file or on a device error. The icon returns to play and the reader goes
         /// back to the start, so the user can start again.
         /// </summary>
-        private async void Device_OnPlaybackStopped_(object sender, StoppedEventArgs e)
+        private async void Device_OnPlaybackStopped(object sender, StoppedEventArgs e)
         {
             ChangePlayStatus("-1");
             _device?.Pause();
@@ -428,9 +428,9 @@ namespace PeltaVio.UserComponent
         /// </summary>
         public bool CheckAudioDevice()
         {
-            using (var devive = new MMDeviceEnumerator())
+            using (var enumerator = new MMDeviceEnumerator())
             {
-                MMDeviceCollection devices = devive.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
+                MMDeviceCollection devices = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active);
                 if (devices.Count > 0)
                     return true;
             }

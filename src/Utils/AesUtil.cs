@@ -126,10 +126,10 @@ namespace PeltaVio.Utils
 
         public static string Decrypt(string data, string key, string iv = "")
         {
-            byte[] AA = Convert.FromBase64String(data);
+            byte[] dataArray = Convert.FromBase64String(data);
             var result = Decrypt(new AesModel
             {
-                Data = AA,
+                Data = dataArray,
                 Key = key,
                 IV = iv,
                 Mode = CipherMode.ECB,

@@ -61,8 +61,8 @@ namespace PeltaVio.Utils
                 player?.Stop();
                 player?.Dispose();
                 _isPlaying = false;
-                string absolutePath3 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "试听.mp3");
-                DeletePath(absolutePath3);//删除本地音频资源
+                string previewPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "试听.mp3");
+                DeletePath(previewPath);//删除本地音频资源
             }
         }
 

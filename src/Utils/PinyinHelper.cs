@@ -21,15 +21,15 @@ namespace PeltaVio.Utils
             }
             
             ArrayList list = new ArrayList();
-            var vv = cc.Pinyins;
+            var pinyins = cc.Pinyins;
 
-            if (vv[1] == null)
+            if (pinyins[1] == null)
             {
                 MessageBox.Show("当前文字不是多音字", "");
             }
             else
             {
-                foreach (string _pinyin in vv)
+                foreach (string _pinyin in pinyins)
                 {
 
                     if (_pinyin != null)

@@ -20,9 +20,9 @@ namespace PeltaVio.Utils
         public static String GetQueryString(string name, string url)
         {
             Regex rgx = new Regex("(^|&)?(\\w+)=([^&]+)(&|$)?", RegexOptions.Compiled);
-            MatchCollection ss = rgx.Matches(url);
+            MatchCollection matches = rgx.Matches(url);
 
-            foreach (Match m in ss)
+            foreach (Match m in matches)
             {
                 if (m.Result("$2").Equals(name))
                 {

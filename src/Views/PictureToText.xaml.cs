@@ -64,20 +64,20 @@ namespace PeltaVio.Views
                     }
                     JArray wordsResultArray = (JArray)jsonObject["words_result"];
                     List<string> wordsList = new List<string>();
-                    String aa = "";
+                    String allWords = "";
                     foreach (JObject wordsResult in wordsResultArray)
                     {
                         string words = wordsResult["words"].ToString();
-                        aa += words;
+                        allWords += words;
                         wordsList.Add(words);
                         _mainWindow.CloseLoading();
                     }
-                    text.Text = aa;
+                    text.Text = allWords;
                     ChangeStatus("1");
                 }
-                catch (Exception ee)
+                catch (Exception ex)
                 {
-                    System.Windows.MessageBox.Show("转换失败，原因:" + ee.Message);
+                    System.Windows.MessageBox.Show("转换失败，原因:" + ex.Message);
                     _mainWindow.CloseLoading();
                 }
             }
@@ -123,21 +123,21 @@ namespace PeltaVio.Views
                             }
                             JArray wordsResultArray = (JArray)jsonObject["words_result"];
                             List<string> wordsList = new List<string>();
-                            String aa = "";
+                            String allWords = "";
 
                             foreach (JObject wordsResult in wordsResultArray)
                             {
                                 string words = wordsResult["words"].ToString();
-                                aa += words;
+                                allWords += words;
                                 wordsList.Add(words);
                                 _mainWindow.CloseLoading();
                             }
-                            text.Text = aa;
+                            text.Text = allWords;
                             ChangeStatus("1");
                         }
-                        catch (Exception ee)
+                        catch (Exception ex)
                         {
-                            System.Windows.MessageBox.Show("转换失败，原因:" + ee.Message);
+                            System.Windows.MessageBox.Show("转换失败，原因:" + ex.Message);
                             _mainWindow.CloseLoading();
                         }
                     }
@@ -169,9 +169,9 @@ namespace PeltaVio.Views
             FileStream filestream = new FileStream(fileName, FileMode.Open);
             byte[] arr = new byte[filestream.Length];
             filestream.Read(arr, 0, (int)filestream.Length);
-            string baser64str = Convert.ToBase64String(arr);
+            string base64 = Convert.ToBase64String(arr);
             filestream.Close();
-            return baser64str;
+            return base64;
         }
 
 

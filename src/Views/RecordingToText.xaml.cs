@@ -689,15 +689,15 @@ namespace PeltaVio.Views
             req.Url = url.ToString();
 
             CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
-            Newtonsoft.Json.Linq.JObject isResult;
+            Newtonsoft.Json.Linq.JObject createResult;
             // The response is round-tripped through JSON and read by path, so a missing Data or
             // TaskId throws.
-            isResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
+            createResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
 
             // DescribeTaskStatus is async void and returns at its first Task.Delay, so this method
             // returns the task id while the service may still be working. The result arrives later
             // through polling.
-            string taskId = isResult["Data"]["TaskId"].ToString();
+            string taskId = createResult["Data"]["TaskId"].ToString();
             DescribeTaskStatus(recording, taskId);
             return taskId;
         }
@@ -722,13 +722,13 @@ namespace PeltaVio.Views
             try
             {
                 DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
-                Newtonsoft.Json.Linq.JObject isResult;
-                isResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
+                Newtonsoft.Json.Linq.JObject statusResult;
+                statusResult = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(AbstractModel.ToJsonString(resp));
                 // Status "2" is treated as finished and "3" as failed. Any other value means the
                 // task is still running.
-                if (isResult["Data"]["Status"].ToString() == "2")
+                if (statusResult["Data"]["Status"].ToString() == "2")
                 {
-                    string result = isResult["Data"]["Result"].ToString();
+                    string result = statusResult["Data"]["Result"].ToString();
                     recording.timedText = result;
                     // Strips every bracketed run from the text, e.g. "[a,b]  你好\n[c,d]  再见"
                     // becomes "  你好\n  再见". An empty pair "[]" is kept because the pattern needs
@@ -737,7 +737,7 @@ namespace PeltaVio.Views
                     recording.text = result;
                     ChangeConvertStatus(recording, "1");
                 }
-                else if (isResult["Data"]["Status"].ToString() == "3")
+                else if (statusResult["Data"]["Status"].ToString() == "3")
                 {
                     // A failed task goes back to the pending state and leaves action as it was.
                     System.Windows.MessageBox.Show(recording.path + "解析失败");

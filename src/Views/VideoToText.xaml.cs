@@ -104,10 +104,10 @@ namespace PeltaVio.Views
                         }
                         string name = Path.GetFileName(file);
                         string path = file;
-                        string name2 = MediaInfo.GetMediaSize(file);
+                        string fileSize = MediaInfo.GetMediaSize(file);
                         // A "0" size or duration from MediaInfo means the file is left out of the
                         // list.
-                        if ("0" == name2)
+                        if ("0" == fileSize)
                         {
                             continue;
                         }
@@ -118,7 +118,7 @@ namespace PeltaVio.Views
                         }
                         // New rows start pending, "-1" with "待转换", which matches the "-1" state in
                         // ChangeConvertStatus.
-                        Recording recording = new Recording(id, even, name, path, name2, time, "-1", "待转换", "0", "", "");
+                        Recording recording = new Recording(id, even, name, path, fileSize, time, "-1", "待转换", "0", "", "");
                         RecordingLists.Add(recording);
 
                         if (RecordingLists.Count != 0)
@@ -176,8 +176,8 @@ namespace PeltaVio.Views
                                 }
                                 string name = Path.GetFileName(videoFiles[i]);
                                 string path = videoFiles[i];
-                                string name2 = MediaInfo.GetMediaSize(videoFiles[i]);
-                                if ("0" == name2)
+                                string fileSize = MediaInfo.GetMediaSize(videoFiles[i]);
+                                if ("0" == fileSize)
                                 {
                                     continue;
                                 }
@@ -186,7 +186,7 @@ namespace PeltaVio.Views
                                 {
                                     continue;
                                 }
-                                Recording recording = new Recording(id, even, name, path, name2, time, "-1", "待转换", "0", "", "");
+                                Recording recording = new Recording(id, even, name, path, fileSize, time, "-1", "待转换", "0", "", "");
                                 RecordingLists.Add(recording);
                             }
                         }
@@ -253,8 +253,8 @@ namespace PeltaVio.Views
                 }
                 string name = Path.GetFileName(files[i]);
                 string path = files[i];
-                string name2 = MediaInfo.GetMediaSize(files[i]);
-                if ("0" == name2)
+                string fileSize = MediaInfo.GetMediaSize(files[i]);
+                if ("0" == fileSize)
                 {
                     continue;
                 }
@@ -263,7 +263,7 @@ namespace PeltaVio.Views
                 {
                     continue;
                 }
-                Recording recording = new Recording(id, even, name, path, name2, time, "-1", "待转换", "0", "", "");
+                Recording recording = new Recording(id, even, name, path, fileSize, time, "-1", "待转换", "0", "", "");
                 RecordingLists.Add(recording);
             }
             if (RecordingLists.Count != 0)
@@ -332,8 +332,8 @@ namespace PeltaVio.Views
                     }
                     string name = Path.GetFileName(files[i]);
                     string path = files[i];
-                    string name2 = MediaInfo.GetMediaSize(files[i]);
-                    if ("0" == name2)
+                    string fileSize = MediaInfo.GetMediaSize(files[i]);
+                    if ("0" == fileSize)
                     {
                         continue;
                     }
@@ -342,7 +342,7 @@ namespace PeltaVio.Views
                     {
                         continue;
                     }
-                    Recording recording = new Recording(id, even, name, path, name2, time, "-1", "待转换", "0", "", "");
+                    Recording recording = new Recording(id, even, name, path, fileSize, time, "-1", "待转换", "0", "", "");
                     RecordingLists.Add(recording);
                 }
             }
@@ -705,12 +705,12 @@ namespace PeltaVio.Views
             req.SourceType = 0;
             req.Url = url.ToString(); // 使用指定的URL
             CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
-            JObject a =
+            JObject createResult =
                 (JObject)JsonConvert
                     .DeserializeObject(AbstractModel.ToJsonString(resp));
             // Reads Data.TaskId from the serialized response. If that node is missing, this
             // throws.
-            string taskId = a["Data"]["TaskId"].ToString();
+            string taskId = createResult["Data"]["TaskId"].ToString();
             // 异步获取结果
             DescribeTaskStatus(recording, taskId);
             return taskId;
@@ -746,13 +746,13 @@ namespace PeltaVio.Views
             try
             {
                 DescribeTaskStatusResponse resp = client.DescribeTaskStatusSync(req);
-                JObject b =
+                JObject statusResult =
                     (JObject)JsonConvert
                         .DeserializeObject(AbstractModel.ToJsonString(resp));
 
-                if (b["Data"]["Status"].ToString() == "2")
+                if (statusResult["Data"]["Status"].ToString() == "2")
                 {
-                    string result = b["Data"]["Result"].ToString();
+                    string result = statusResult["Data"]["Result"].ToString();
                     recording.timedText = result;
                     // Removes every bracketed segment, so "[0:1.0,0:2.0] 你好" becomes " 你好". Any
                     // other text in brackets is removed as well.
@@ -762,7 +762,7 @@ namespace PeltaVio.Views
                     recording.text = removedText;
                     ChangeConvertStatus(recording, "1");
                 }
-                else if (b["Data"]["Status"].ToString() == "3")
+                else if (statusResult["Data"]["Status"].ToString() == "3")
                 {
                     MessageBox.Show(recording.path + "解析失败");
                     // Failure returns the row to pending "-1" without setting action.

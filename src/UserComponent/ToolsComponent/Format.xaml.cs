@@ -40,7 +40,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
         /// Starts as "aac", the first entry in FormatList, so an export with no click on the list
         /// uses it.
         /// </summary>
-        private string ForamtType = "aac";
+        private string FormatType = "aac";
         public Format()
         {
             InitializeComponent();
@@ -143,7 +143,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
 
                 // The extension comes from the chosen format, e.g. "song_1500.25格式转换.flac". The
                 // timestamp keeps the name different from the source.
-                string newFolderPath = Path.Combine(selectedPath, this.SelectAudioName + "_" + (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds.ToString() + "格式转换." + ForamtType);
+                string newFolderPath = Path.Combine(selectedPath, this.SelectAudioName + "_" + (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds.ToString() + "格式转换." + FormatType);
                 // 加载中
                 this._mainWindow.ShowLoading();
                 // FFmpeg runs on a worker thread so the UI stays responsive.
@@ -182,7 +182,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
             // Each generated RadioButton has its TypeModel item as DataContext.
             TypeModel selectModel = ((System.Windows.FrameworkElement)sender).DataContext as TypeModel;
 
-            ForamtType = selectModel.title;
+            FormatType = selectModel.title;
 
 
 

@@ -28,7 +28,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
         /// Pause length in milliseconds. It starts equal to the slider's 120 and stays within the
         /// slider's 0 to 1000.
         /// </summary>
-        private int cy = 120;
+        private int pauseMilliseconds = 120;
 
 
         public Shorten()
@@ -108,9 +108,9 @@ namespace PeltaVio.UserComponent.ToolsComponent
                 this._mainWindow.ShowLoading();
                 await Task.Run(async () =>
                 {
-                    // "1" marks the preview run, and export passes "0". cy is read when the worker
-                    // runs.
-                    FFmpegUtil.Shorten(SelectAudioPath, newFolderPath, cy, "1");
+                    // "1" marks the preview run, and export passes "0". pauseMilliseconds is read when
+                    // the worker runs.
+                    FFmpegUtil.Shorten(SelectAudioPath, newFolderPath, pauseMilliseconds, "1");
 
                 });
 
@@ -141,7 +141,7 @@ namespace PeltaVio.UserComponent.ToolsComponent
                 this._mainWindow.ShowLoading();
                 await Task.Run(async () =>
                 {
-                    FFmpegUtil.Shorten(SelectAudioPath, newFolderPath, cy,"0");
+                    FFmpegUtil.Shorten(SelectAudioPath, newFolderPath, pauseMilliseconds,"0");
                 });
 
             
@@ -156,13 +156,13 @@ namespace PeltaVio.UserComponent.ToolsComponent
         private void shortChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             // The cast truncates, e.g. 345.8 becomes 345.
-            cy = (int)shortSlider.Value;
+            pauseMilliseconds = (int)shortSlider.Value;
             if (shortText != null && shortDescText != null)
             {
-                this.shortText.Text = cy.ToString() + "ms";
-                // Pauses longer than cy are cut to cy, so the same value appears twice; 300 gives
-                // "大于300毫秒的停顿缩短到300毫秒".
-                this.shortDescText.Text = "注：将时长大于" + cy.ToString() + "毫秒的停顿缩短到" + cy.ToString() + "毫秒";
+                this.shortText.Text = pauseMilliseconds.ToString() + "ms";
+                // Pauses longer than pauseMilliseconds are cut to pauseMilliseconds, so the same
+                // value appears twice; 300 gives "大于300毫秒的停顿缩短到300毫秒".
+                this.shortDescText.Text = "注：将时长大于" + pauseMilliseconds.ToString() + "毫秒的停顿缩短到" + pauseMilliseconds.ToString() + "毫秒";
             }
         }
         /// <summary>
