@@ -270,7 +270,7 @@ namespace PeltaVio
                 if (Convert.ToInt32(UserInfo.GetSettingString("Market")) > 5)
                 {
                     //点击开通SVIP
-                    string externalip = UserInfo.GetSettingString("ExternalIp").ToString();
+                    string externalip = UserInfo.GetSettingString("ExternalIp");
                     JObject eventData = new JObject();
                     eventData.Add("click_id", externalip);
                     eventData.Add("eventType", "7");
@@ -296,7 +296,6 @@ namespace PeltaVio
             {
                 loginBtnShow.Visibility = Visibility.Visible;
                 loginBtn.Visibility = Visibility.Collapsed;
-                var data = UserInfo.GetSettingString("localUserImage");
                 // With a local avatar the menu shows userName. Without one it shows the telephone
                 // number and the default avatar image.
                 if (UserInfo.GetSettingString("localUserImage") != null && "" != UserInfo.GetSettingString("localUserImage"))

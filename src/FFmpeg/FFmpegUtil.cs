@@ -32,11 +32,7 @@ namespace PeltaVio.FFmpeg
                     StopPlay();
                 });
             }
-            var input_File = inputFile;
-            var output_File = outputFile;
-            var start_Time = start_time;
-            var end_Time = end_time;
-            string arg = $"-y -i \"{input_File}\" -ss {start_Time} -to {end_Time} \"{output_File}\" ";
+            string arg = $"-y -i \"{inputFile}\" -ss {start_time} -to {end_time} \"{outputFile}\" ";
             Process process = new Process();
             process.StartInfo.FileName = ffmpegPath;
             process.StartInfo.Arguments = arg;
@@ -54,7 +50,7 @@ namespace PeltaVio.FFmpeg
 
             if (process.ExitCode == 0)
             {
-                Finish(type, output_File);
+                Finish(type, outputFile);
             }
             else
             {
@@ -90,12 +86,7 @@ namespace PeltaVio.FFmpeg
                 });
             }
 
-            var input1 = inputFile1;
-            var input2 = inputFile2;
-            var output = outputFile;
-            var pauseDuration = second;
-
-            string ffmpegArgs = $"-y -i \"{input1}\" -f lavfi -i \"aevalsrc=0:d={pauseDuration}\" -i \"{input2}\" -filter_complex \"[0:a][1:a][2:a]concat=n=3:v=0:a=1[aout]\" -map \"[aout]\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFile1}\" -f lavfi -i \"aevalsrc=0:d={second}\" -i \"{inputFile2}\" -filter_complex \"[0:a][1:a][2:a]concat=n=3:v=0:a=1[aout]\" -map \"[aout]\" \"{outputFile}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
@@ -114,7 +105,7 @@ namespace PeltaVio.FFmpeg
 
             if (p.ExitCode == 0)
             {
-                Finish(type, output);
+                Finish(type, outputFile);
             }
             else
             {
@@ -135,12 +126,12 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 提取音频
         /// </summary>
-        /// <param name="inputFilePath_">输入路径</param>
-        /// <param name="outputFilePath_">输出路径</param>
-        /// <param name="sampleRate_">采样率(8000,16000,24000,32000， 48000，44100等，单位Hz)</param>
-        /// <param name="bitRate_">比特率（单位Kbps）</param>
-        /// <param name="channels_">声道（1：单声道，2：立体声）</param>
-        public static async Task Extract(string inputFilePath_, string outputFilePath_, string sampleRate_, string bitRate_, string channels_, string type = "0")
+        /// <param name="inputFilePath">输入路径</param>
+        /// <param name="outputFilePath">输出路径</param>
+        /// <param name="sampleRate">采样率(8000,16000,24000,32000， 48000，44100等，单位Hz)</param>
+        /// <param name="bitRate">比特率（单位Kbps）</param>
+        /// <param name="channels">声道（1：单声道，2：立体声）</param>
+        public static async Task Extract(string inputFilePath, string outputFilePath, string sampleRate, string bitRate, string channels, string type = "0")
         {
             DeletePath();
             if (type == "1")
@@ -150,12 +141,7 @@ namespace PeltaVio.FFmpeg
                     StopPlay();
                 });
             }
-            var inputFilePath = inputFilePath_;
-            var output = outputFilePath_;
-            var sampleRate = sampleRate_;//采样率(8000,16000,24000,32000, 48000, 44100等)
-            var bitRate = bitRate_;//比特率（Kbps）
-            var channels = channels_;//声道（1：单声道，2：立体声）
-            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -ar {sampleRate} -b:a {bitRate}k -ac {channels} \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -ar {sampleRate} -b:a {bitRate}k -ac {channels} \"{outputFilePath}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
@@ -173,7 +159,7 @@ namespace PeltaVio.FFmpeg
 
             if (p.ExitCode == 0)
             {
-                Finish(type, output);
+                Finish(type, outputFilePath);
             }
             else
             {
@@ -194,10 +180,10 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 音量
         /// </summary>
-        /// <param name="inputFilePath_">输入路径</param>
-        /// <param name="outputFilePath_">输出路径</param>
-        /// <param name="volume_">音量</param>
-        public static void Volume(string inputFilePath_, string outputFilePath_, string volume_, string type = "0")
+        /// <param name="inputFilePath">输入路径</param>
+        /// <param name="outputFilePath">输出路径</param>
+        /// <param name="volume">音量</param>
+        public static void Volume(string inputFilePath, string outputFilePath, string volume, string type = "0")
         {
             DeletePath();
             if (type == "1")
@@ -207,10 +193,7 @@ namespace PeltaVio.FFmpeg
                     StopPlay();
                 });
             }
-            var inputFilePath = inputFilePath_;
-            var output = outputFilePath_;
-            var volume = volume_;
-            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -af \"volume={volume}\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" -af \"volume={volume}\" \"{outputFilePath}\"";
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
             p.StartInfo.Arguments = ffmpegArgs;
@@ -227,7 +210,7 @@ namespace PeltaVio.FFmpeg
 
             if (p.ExitCode == 0)
             {
-                Finish(type, output);
+                Finish(type, outputFilePath);
             }
             else
             {
@@ -248,15 +231,13 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 格式转换
         /// </summary>
-        public static void Format(string inputFilePath_, string outputFilePath_)
+        public static void Format(string inputFilePath, string outputFilePath)
         {
-            var inputFilePath = inputFilePath_;
-            var output = outputFilePath_;
-            string ffmpegArgs = $"-y -i \"{inputFilePath}\" \"{output}\"";
+            string ffmpegArgs = $"-y -i \"{inputFilePath}\" \"{outputFilePath}\"";
 
             Process p = new Process();
             p.StartInfo.FileName = ffmpegPath;
-            p.StartInfo.Arguments = ffmpegArgs; ;
+            p.StartInfo.Arguments = ffmpegArgs;
             p.StartInfo.UseShellExecute = false; // 不使用shell启动进程
             p.StartInfo.RedirectStandardError = true; // 重定向标准错误流到管道
             p.StartInfo.CreateNoWindow = true; // 不创建命令窗口
@@ -270,7 +251,7 @@ namespace PeltaVio.FFmpeg
 
             if (p.ExitCode == 0)
             {
-                Finish("2", output);
+                Finish("2", outputFilePath);
             }
             else
             {
@@ -291,14 +272,14 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 添加背景音乐
         /// </summary>
-        /// <param name="inputFilePath_">输入文件路径</param>
-        /// <param name="inputBackgroundPath_">输入背景音乐文件路径</param>
-        /// <param name="outputFilePath_">输出文件路径</param>
-        /// <param name="audioVolum_">主音乐音量</param>
-        /// <param name="bgmVolum_">背景音效音量</param>
-        /// <param name="delay_">延迟播放时间</param>
-        /// <param name="duration_">音频时长</param>
-        public static void AddBgm(string inputFilePath_, string inputBackgroundPath_, string outputFilePath_, string audioVolum_, string bgmVolum_, int delay_, int duration_,string type = "0")
+        /// <param name="inputFilePath">输入文件路径</param>
+        /// <param name="inputBackgroundPath">输入背景音乐文件路径</param>
+        /// <param name="outputFilePath">输出文件路径</param>
+        /// <param name="audioVolum">主音乐音量</param>
+        /// <param name="bgmVolum">背景音效音量</param>
+        /// <param name="delay">延迟播放时间</param>
+        /// <param name="duration">音频时长</param>
+        public static void AddBgm(string inputFilePath, string inputBackgroundPath, string outputFilePath, string audioVolum, string bgmVolum, int delay, int duration,string type = "0")
         {
             DeletePath();
             if (type == "1")
@@ -308,14 +289,8 @@ namespace PeltaVio.FFmpeg
                     StopPlay();
                 });
             }
-            var inputFilePath = inputFilePath_;
-            var inputBackgroundPath = inputBackgroundPath_;
-            var outputFilePath = outputFilePath_;
-            var audioVolum = audioVolum_;
-            var bgmVolum = bgmVolum_;
-            var delay = delay_ * 1000;//延迟播放时间
-            var duration = duration_;
-            string ffmpegArgs = string.Format("-i  \"{0}\" -vn -i  \"{1}\"  -vn -y  -filter_complex [0:a]volume={2}[d0];[d0]aloop=loop=-1:size=2e+09[aconcat];[aconcat]atrim=00:{3}[acut];[1]adelay={4}|{5},volume={6}[del1];[acut][del1]amix=2:duration=longest  \"{7}\"", inputBackgroundPath, inputFilePath, bgmVolum, duration, delay, delay, audioVolum, outputFilePath);
+            var delayMilliseconds = delay * 1000;//延迟播放时间
+            string ffmpegArgs = string.Format("-i  \"{0}\" -vn -i  \"{1}\"  -vn -y  -filter_complex [0:a]volume={2}[d0];[d0]aloop=loop=-1:size=2e+09[aconcat];[aconcat]atrim=00:{3}[acut];[1]adelay={4}|{5},volume={6}[del1];[acut][del1]amix=2:duration=longest  \"{7}\"", inputBackgroundPath, inputFilePath, bgmVolum, duration, delayMilliseconds, delayMilliseconds, audioVolum, outputFilePath);
 
             Process ffmpegProcess = new Process();
 
@@ -355,12 +330,10 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// mp4转换为mp3
         /// </summary>
-        /// <param name="inputFilePath_">输入mp4文件路径</param>
-        /// <param name="outputFilePath_">输出mp3文件路径</param>
-        public static void ExtractAudio(string inputFilePath_, string outputFilePath_)
+        /// <param name="inputFilePath">输入mp4文件路径</param>
+        /// <param name="outputFilePath">输出mp3文件路径</param>
+        public static void ExtractAudio(string inputFilePath, string outputFilePath)
         {
-            string inputFilePath = inputFilePath_;
-            string outputFilePath = outputFilePath_;
             string ffmpegArgs = $"-y -i \"{inputFilePath}\" -vn -acodec libmp3lame \"{outputFilePath}\"";
 
             Process ffmpegProcess = new Process();
@@ -401,10 +374,10 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 缩短停顿
         /// </summary>
-        /// <param name="inputFilePath_">输入文件路径</param>
-        /// <param name="outputFilePath_">输出文件路径</param>
-        /// <param name="pause_">停顿时长</param>
-        public static void Shorten(string inputFilePath_, string outputFilePath_, int pause_,string type = "0")
+        /// <param name="inputFilePath">输入文件路径</param>
+        /// <param name="outputFilePath">输出文件路径</param>
+        /// <param name="pause">停顿时长</param>
+        public static void Shorten(string inputFilePath, string outputFilePath, int pause,string type = "0")
         {
             DeletePath();
             if (type == "1")
@@ -414,13 +387,11 @@ namespace PeltaVio.FFmpeg
                     StopPlay();
                 });
             }
-            var inputFilePath = inputFilePath_;
-            var outputFilePath = outputFilePath_;
             // ffmpeg的参数:silenceremove(静音去除)
             //stop_duration:静音时长，单位：秒
             //stop_threshold：静音阈值
-            var pause = (pause_*0.001).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            string ffmpegArgs = $" -y -i \"{inputFilePath}\" -af silenceremove=stop_periods=-1:stop_duration={pause}:stop_threshold=-55dB \"{outputFilePath}\" ";
+            var pauseSeconds = (pause*0.001).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            string ffmpegArgs = $" -y -i \"{inputFilePath}\" -af silenceremove=stop_periods=-1:stop_duration={pauseSeconds}:stop_threshold=-55dB \"{outputFilePath}\" ";
 
             Process ffmpegProcess = new Process();
 
@@ -460,12 +431,10 @@ namespace PeltaVio.FFmpeg
         /// <summary>
         /// 音频MD5处理-改变文件MD5值
         /// </summary>
-        /// <param name="inputFilePath_">输入文件路径</param>
-        /// <param name="outputFilePath_">输出文件路径</param>
-        public static void Md5(string inputFilePath_, string outputFilePath_)
+        /// <param name="inputFilePath">输入文件路径</param>
+        /// <param name="outputFilePath">输出文件路径</param>
+        public static void Md5(string inputFilePath, string outputFilePath)
         {
-            var inputFilePath = inputFilePath_;
-            var outputFilePath = outputFilePath_;
             var md5 = Guid.NewGuid().ToString().Replace("-", "");
             string ffmpegArgs = $"-y -i \"{inputFilePath}\" -metadata md5={md5} \"{outputFilePath}\"";
 

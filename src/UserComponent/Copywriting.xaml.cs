@@ -122,7 +122,7 @@ namespace PeltaVio.UserComponent
             {
                 await Task.Run(() =>
                 {
-                    uri = AliyunOssUtil.upload("web2/music/" + dt.Year + "/" + dt.Month + "/" + dt.Day + "/" + APP.UserId + "" + "" + ((DateTimeOffset)DateTime.UtcNow).ToUnixTimeMilliseconds() + ".mp3", filePath, true);
+                    uri = AliyunOssUtil.upload("web2/music/" + dt.Year + "/" + dt.Month + "/" + dt.Day + "/" + APP.UserId + ((DateTimeOffset)DateTime.UtcNow).ToUnixTimeMilliseconds() + ".mp3", filePath, true);
                 });
             }
             catch (Exception)
@@ -222,19 +222,19 @@ namespace PeltaVio.UserComponent
             //实例化一个client 选项，可选的，没有特殊需要可以跳过
             TencentCloud.Common.Profile.ClientProfile clientProfile = new TencentCloud.Common.Profile.ClientProfile();
             TencentCloud.Common.Profile.HttpProfile httpProfile = new TencentCloud.Common.Profile.HttpProfile();
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
-            clientProfile.HttpProfile = (httpProfile);
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
+            clientProfile.HttpProfile = httpProfile;
             //实例化要请求产品的client对象,clientProfile是可选的
             TencentCloud.Asr.V20190614.AsrClient client = new TencentCloud.Asr.V20190614.AsrClient(cred, "", clientProfile);
             //实例化一个请求对象,每个接口都会对应一个request对象
             TencentCloud.Asr.V20190614.Models.CreateRecTaskRequest req = new TencentCloud.Asr.V20190614.Models.CreateRecTaskRequest();
-            req.EngineModelType = ("16k_zh");
-            req.ChannelNum = ((ulong)1);
-            req.SpeakerDiarization = ((long)0);
-            req.SpeakerNumber = ((long)0);
-            req.ResTextFormat = ((ulong)0);
-            req.SourceType = ((ulong)0);
-            req.Url = url.ToString();
+            req.EngineModelType = "16k_zh";
+            req.ChannelNum = 1;
+            req.SpeakerDiarization = 0;
+            req.SpeakerNumber = 0;
+            req.ResTextFormat = 0;
+            req.SourceType = 0;
+            req.Url = url;
 
             try
             {
@@ -265,8 +265,8 @@ namespace PeltaVio.UserComponent
             //实例化一个client 选项，可选的，没有特殊需要可以跳过
             TencentCloud.Common.Profile.ClientProfile clientProfile = new TencentCloud.Common.Profile.ClientProfile();
             TencentCloud.Common.Profile.HttpProfile httpProfile = new TencentCloud.Common.Profile.HttpProfile();
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
-            clientProfile.HttpProfile = (httpProfile);
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
+            clientProfile.HttpProfile = httpProfile;
             //实例化要请求产品的client对象,clientProfile是可选的
             TencentCloud.Asr.V20190614.AsrClient client = new TencentCloud.Asr.V20190614.AsrClient(cred, "", clientProfile);
             //实例化一个请求对象,每个接口都会对应一个request对象

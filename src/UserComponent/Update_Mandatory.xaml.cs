@@ -29,13 +29,12 @@ namespace PeltaVio.UserComponent
 
             WebClient wc = new WebClient();//创建WebClient实例
             string fileURL = "https://downloads.example/windows/app/lyy_update.new";
-            string url = fileURL;
             string filePath = AppDomain.CurrentDomain.BaseDirectory; //获取exe路径
             string fileName = "lyy_update.new";
             string path = Path.Combine(filePath, "lyy_update.new");
             wc.DownloadProgressChanged += wc_DownloadProgressChanged;
             wc.DownloadFileCompleted += wc_DownloadFileCompleted;
-            wc.DownloadFileAsync(new Uri(url), path, fileName);//下载文件
+            wc.DownloadFileAsync(new Uri(fileURL), path, fileName);//下载文件
             wc.Dispose();
         }
 

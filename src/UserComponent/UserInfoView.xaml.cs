@@ -29,7 +29,7 @@ namespace PeltaVio.UserComponent
 
         private void UserInfoView_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            userImage.ImageSource = new BitmapImage(new Uri(UserInfo.GetSettingString("userImage").ToString()));
+            userImage.ImageSource = new BitmapImage(new Uri(UserInfo.GetSettingString("userImage")));
         }
 
         public void initUserInfo()
@@ -65,7 +65,7 @@ namespace PeltaVio.UserComponent
             {
                 if (UserInfo.GetSettingString("vipStatus") == "1")
                 {
-                    if ((int.Parse(UserInfo.GetSettingString("vipendtime").ToString().Substring(0, 4)) - DateTime.Now.Year) > 30)
+                    if ((int.Parse(UserInfo.GetSettingString("vipendtime").Substring(0, 4)) - DateTime.Now.Year) > 30)
                     {
                         vipInfo.Text = "普通会员：终身会员";
                     }

@@ -25,7 +25,7 @@ namespace PeltaVio.Utils
                 byte[] buffer = Encoding.UTF8.GetBytes(text);
                 MemoryStream ms = new MemoryStream();
                 CryptoStream cs = new CryptoStream(ms, desencrypt, CryptoStreamMode.Write);
-                cs.Write(buffer, 0, buffer.Length); ;
+                cs.Write(buffer, 0, buffer.Length);
                 cs.FlushFinalBlock();
                 cs.Close();
                 return Convert.ToBase64String(ms.ToArray());

@@ -37,7 +37,7 @@ namespace PeltaVio.Utils
                 Uri uri = AliyunOssUtil.upload("web2/" + AliType + "/" +currentTime.Year + "/"+ currentTime.Month+"/"+currentTime.Day +"/"+
                     APP.UserId + DateTimeOffset.Now.ToUnixTimeMilliseconds() + "." + Type, _filePath);
 
-                data.Add("FileName", _fileName.Split(new char[1] { '.' })[0]);
+                data.Add("FileName", _fileName.Split('.')[0]);
                 data.Add("FileUrl", uri.ToString());
 
                 return data;

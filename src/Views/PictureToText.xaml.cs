@@ -185,7 +185,7 @@ namespace PeltaVio.Views
             else
             {
                 addRecording.Visibility = System.Windows.Visibility.Collapsed;// 隐藏组件
-                showRecordingLists.Visibility = System.Windows.Visibility.Visible; ;
+                showRecordingLists.Visibility = System.Windows.Visibility.Visible;
             }
         }
         private void GoBack(object sender, System.Windows.Input.MouseButtonEventArgs e)

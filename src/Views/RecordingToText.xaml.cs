@@ -674,7 +674,7 @@ namespace PeltaVio.Views
             };
             ClientProfile clientProfile = new ClientProfile();
             HttpProfile httpProfile = new HttpProfile();
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
             clientProfile.HttpProfile = httpProfile;
             AsrClient client = new AsrClient(cred, "", clientProfile);
             CreateRecTaskRequest req = new CreateRecTaskRequest();
@@ -686,7 +686,7 @@ namespace PeltaVio.Views
             req.SpeakerNumber = 0;
             req.ResTextFormat = 0;
             req.SourceType = 0;
-            req.Url = url.ToString();
+            req.Url = url;
 
             CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
             Newtonsoft.Json.Linq.JObject createResult;
@@ -711,7 +711,7 @@ namespace PeltaVio.Views
             };
             ClientProfile clientProfile = new ClientProfile();
             HttpProfile httpProfile = new HttpProfile();
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
             clientProfile.HttpProfile = httpProfile;
             AsrClient client = new AsrClient(cred, "", clientProfile);
             DescribeTaskStatusRequest req = new DescribeTaskStatusRequest();

@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ClickEventArgs = System.Windows.RoutedEventArgs;
 using ComboBox = System.Windows.Controls.ComboBox;
 using DragEventArgs = System.Windows.DragEventArgs;
 using File = System.IO.File;
@@ -689,7 +688,7 @@ namespace PeltaVio.Views
             // 实例化一个http选项，可选的，没有特殊需求可以跳过
             HttpProfile httpProfile = new HttpProfile();
             // The client is created with an empty region string.
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
             clientProfile.HttpProfile = httpProfile;
             // 实例化要请求产品的client对象,clientProfile是可选的
             AsrClient client = new AsrClient(cred, "", clientProfile);
@@ -703,7 +702,7 @@ namespace PeltaVio.Views
             req.SpeakerNumber = 0;
             req.ResTextFormat = 0;
             req.SourceType = 0;
-            req.Url = url.ToString(); // 使用指定的URL
+            req.Url = url; // 使用指定的URL
             CreateRecTaskResponse resp = client.CreateRecTaskSync(req);
             JObject createResult =
                 (JObject)JsonConvert
@@ -735,7 +734,7 @@ namespace PeltaVio.Views
             ClientProfile clientProfile = new ClientProfile();
             // 实例化一个http选项，可选的，没有特殊需求可以跳过
             HttpProfile httpProfile = new HttpProfile();
-            httpProfile.Endpoint = ("asr.tencentcloudapi.com");
+            httpProfile.Endpoint = "asr.tencentcloudapi.com";
             clientProfile.HttpProfile = httpProfile;
             // 实例化要请求产品的client对象,clientProfile是可选的
             AsrClient client = new AsrClient(cred, "", clientProfile);
