@@ -141,7 +141,7 @@ namespace PeltaVio
                 // Versions are compared part by part, so "1.3" and "1.3.0" are both above "1.2.0"
                 // and the update dialog opens.
                 var newVersion = new Version(version);
-                var currentVersion = new Version("1.2.0");
+                var currentVersion = new Version(APP.CurrentVersion);
                 if (currentVersion < newVersion)
                 {
                     if (adornerLayer == null)

@@ -37,7 +37,7 @@ namespace PeltaVio.Api
             {
                 aeskey += machineId[i];
             }
-            string requestParamCiphertext = AesUtil.Encrypt(requestParamJsonString, "winp" + key + aeskey, "");
+            string requestParamCiphertext = AesUtil.Encrypt(requestParamJsonString, Common.APP.WinKeyPreFix + key + aeskey, "");
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "application/json");
 
             //返回数据
@@ -50,7 +50,7 @@ namespace PeltaVio.Api
                 return null;
             }
             string responseCiphertext = envelope["data"].ToString();
-            string responseData = AesUtil.Decrypt(responseCiphertext, "winp" + key + aeskey, "");
+            string responseData = AesUtil.Decrypt(responseCiphertext, Common.APP.WinKeyPreFix + key + aeskey, "");
             return JObject.Parse(responseData);
         }
         public static async Task<JObject> request(string requestUrl, string cmd, JObject param)
@@ -62,13 +62,13 @@ namespace PeltaVio.Api
             var client = new HttpClient(handler);
             string requestParamJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(requestParamPlaintext);
             string key = requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0];
-            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, "my" + key+"wi");
+            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, Common.APP.WinPreKey + key + "wi");
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "text/html");
 
             //返回数据
             HttpResponseMessage response = await client.PostAsync(requestUrl, requestParam);//异步方法
             var responseCiphertext= response.Content.ReadAsStringAsync().Result;
-            string responseData = DesUtil.Decrypt(responseCiphertext, "my" + key+"wi");
+            string responseData = DesUtil.Decrypt(responseCiphertext, Common.APP.WinPreKey + key + "wi");
             JObject data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(responseData);
             return data;
         }
@@ -79,7 +79,7 @@ namespace PeltaVio.Api
             JObject requestParamPlaintext = Param.requestParam(cmd, param);
             var client = new HttpClient();
             string requestParamJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(requestParamPlaintext);
-            string key = "my" + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
+            string key = Common.APP.WinPreKey + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
             string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, key);
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "application/json");
 
@@ -115,13 +115,13 @@ namespace PeltaVio.Api
             var client = new HttpClient(handler);
             string requestParamJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(requestParamPlaintext);
             string key = requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0];
-            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, "my" + key + "wi");
+            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, Common.APP.WinPreKey + key + "wi");
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "text/html");
 
             //返回数据
             HttpResponseMessage response = await client.PostAsync(requestUrl, requestParam);//异步方法
             var responseCiphertext = response.Content.ReadAsStringAsync().Result;
-            string responseData = DesUtil.Decrypt(responseCiphertext, "my" + key + "wi");
+            string responseData = DesUtil.Decrypt(responseCiphertext, Common.APP.WinPreKey + key + "wi");
             JObject data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(responseData);
             return data;
         }

@@ -12,7 +12,7 @@ namespace PeltaVio.UserComponent
         public LeftPopup()
         {
             InitializeComponent();
-            version.Text = "1.2.0";
+            version.Text = Common.APP.CurrentVersion;
         }
         private void ShowAppletPopup(object sender, MouseEventArgs e)
         {

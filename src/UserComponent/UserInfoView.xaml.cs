@@ -79,7 +79,7 @@ namespace PeltaVio.UserComponent
                     vipInfo.Text = "您还不是VIP会员，充值会员享特权";
                 }
             } 
-            currentVersion.Text = "1.2.0";           
+            currentVersion.Text = Common.APP.CurrentVersion;           
         }
 
         public async void initRecordsOfConsumption()
@@ -146,7 +146,7 @@ namespace PeltaVio.UserComponent
             chooseOneOfTheConsumptionRecords.Visibility = Visibility.Hidden;
             visibilityInvoice.Visibility = Visibility.Hidden;
             visibilityAboutUs.Visibility = Visibility.Visible;
-            currentVersion.Text = "1.2.0";//版本号
+            currentVersion.Text = Common.APP.CurrentVersion;//版本号
         }
 
         private void CloseShowUserInfoPopup(object sender, RoutedEventArgs e)
