@@ -79,15 +79,15 @@ namespace PeltaVio.Api
             JObject requestParamPlaintext = Param.requestParam(cmd, param);
             var client = new HttpClient();
             string requestParamJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(requestParamPlaintext);
-            string key = Common.APP.WinPreKey + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
-            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, key);
+            string desKey = Common.APP.WinPreKey + requestUrl.Replace("c=", "|").Split('|')[1].Split('&')[0]+"wi";
+            string requestParamCiphertext = DesUtil.Encrypt(requestParamJsonString, desKey);
             var requestParam = new StringContent(requestParamCiphertext, Encoding.UTF8, "application/json");
 
             //返回数据
             HttpResponseMessage response = await client.PostAsync(requestUrl, requestParam);//异步方法
             var result = response.Content.ReadAsStringAsync().Result;
             string responseCiphertext = JObject.Parse(result)["data"].ToString();
-            string responseData = DesUtil.Decrypt(responseCiphertext, key);
+            string responseData = DesUtil.Decrypt(responseCiphertext, desKey);
             JObject data = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(responseData);
             return data;
         }
